@@ -96,8 +96,8 @@ namespace Starbeam_Droid
         {
             // This method dereferences _currentcontroller, so it may only run after the input
             // selection has assigned one.
-            _currentcontroller.SetMode(VirtualControllerType.Game);
-            StartMenu menu = new StartMenu(_gamewindow, Content, _currentcontroller, true, forcestartmusic, newhighscoreindex, true);
+            _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
+            StartMenu menu = new StartMenu(_gamewindow, Content, _currentcontroller, true, true, newhighscoreindex, forcestartmusic);
             menu.StartGameEvent += () => { StartGame(); };
             menu.QuitGameEvent += () => { Exit(); };
             _currentdisplay = menu;
@@ -106,7 +106,7 @@ namespace Starbeam_Droid
         private void StartGame()
         {
             _totalscore = 0;
-            _currentcontroller.SetMode(VirtualControllerType.Game);
+            _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
             LevelOneIntroScreen leveloneIntro = new LevelOneIntroScreen(_gamewindow, Content, _currentcontroller);
             TranslationManager tmanager = TranslationManager.CurrentInstance;
             Dictionary<string, string> eventData = new Dictionary<string, string>();
@@ -143,7 +143,7 @@ namespace Starbeam_Droid
 
         private void StartLevelOne()
         {
-            _currentcontroller.SetMode(VirtualControllerType.Game);
+            _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
             // The inactive sleep time is passed in whole seconds, and any fraction is dropped.
             LevelOne level = new LevelOne(GraphicsDevice, _gamewindow, _currentcontroller, Content, (int)InactiveSleepTime.TotalSeconds, _totalscore);
             level.LevelCompletedEvent += (o) => {
@@ -163,7 +163,7 @@ namespace Starbeam_Droid
                 AdvertCompletedDelegate ac = null;
                 ac = () =>
                 {
-                    _currentcontroller.SetMode(VirtualControllerType.Game);
+                    _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
                     _advertmanager.AdvertCompleted -= ac;
                     // The intro is shown only after the advert ends. The controller delay is reset
                     // so input held while leaving the advert does not skip the intro at once.
@@ -176,14 +176,14 @@ namespace Starbeam_Droid
             level.LevelFailedEvent += (o, reason) => {
                 _totalscore = level.Score;
                 o.Dispose();
-                if (reason == GameOverReasonEnum.BackButtonPressed)
+                if (reason == GameOverReasonEnum.QUIT)
                 {
                     ShowStartMenu(-1);
                 }
                 else
                 {
                     ShowGameOver(reason);
-                    if (reason == GameOverReasonEnum.Dead)
+                    if (reason == GameOverReasonEnum.DIED)
                     {
                         TrackEvent("Level_One_Died");
                     }
@@ -203,7 +203,7 @@ namespace Starbeam_Droid
         /// </summary>
         private void ShowLevel2Intro()
         {
-            _currentcontroller.SetMode(VirtualControllerType.Game);
+            _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
             LevelTwoIntroScreen leveltwointro = new LevelTwoIntroScreen(_gamewindow, Content, _currentcontroller);
             leveltwointro.VideoScreenCompleted += () => { StartLevel2(); };
             _currentdisplay = leveltwointro;
@@ -212,7 +212,7 @@ namespace Starbeam_Droid
 
         private void StartLevel2()
         {
-            _currentcontroller.SetMode(VirtualControllerType.Game);
+            _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
             LevelTwo level = new LevelTwo(GraphicsDevice, _gamewindow, _currentcontroller, Content, (int)InactiveSleepTime.TotalSeconds, _totalscore);
             level.LevelCompletedEvent += (o) => {
                 _totalscore = level.Score;
@@ -224,7 +224,7 @@ namespace Starbeam_Droid
                 ac = () =>
                 {
                     _advertmanager.AdvertCompleted -= ac;
-                    _currentcontroller.SetMode(VirtualControllerType.Game);
+                    _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
                     intro.ResetControllerDelay();
                     _currentdisplay = intro;
                 };
@@ -234,14 +234,14 @@ namespace Starbeam_Droid
             level.LevelFailedEvent += (o, reason) => {
                 _totalscore = level.Score;
                 o.Dispose();
-                if (reason == GameOverReasonEnum.BackButtonPressed)
+                if (reason == GameOverReasonEnum.QUIT)
                 {
                     ShowStartMenu(-1);
                 }
                 else
                 {
                     ShowGameOver(reason);
-                    if (reason == GameOverReasonEnum.Dead)
+                    if (reason == GameOverReasonEnum.DIED)
                     {
                         TrackEvent("Level_Two_Died");
                     }
@@ -257,7 +257,7 @@ namespace Starbeam_Droid
 
         private void ShowLevel3Intro()
         {
-            _currentcontroller.SetMode(VirtualControllerType.Game);
+            _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
             LevelThreeIntroScreen intro = new LevelThreeIntroScreen(_gamewindow, Content, _currentcontroller);
             intro.VideoScreenCompleted += () => { StartLevel3(); };
             _currentdisplay = intro;
@@ -265,7 +265,7 @@ namespace Starbeam_Droid
 
         private void StartLevel3()
         {
-            _currentcontroller.SetMode(VirtualControllerType.Game);
+            _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
             LevelThree level = new LevelThree(GraphicsDevice, _gamewindow, _currentcontroller, Content, (int)InactiveSleepTime.TotalSeconds, _totalscore);
             level.LevelCompletedEvent += (o) => {
                 _totalscore = level.Score;
@@ -277,7 +277,7 @@ namespace Starbeam_Droid
                 ac = () =>
                 {
                     _advertmanager.AdvertCompleted -= ac;
-                    _currentcontroller.SetMode(VirtualControllerType.Game);
+                    _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
                     intro.ResetControllerDelay();
                     _currentdisplay = intro;
                 };
@@ -287,14 +287,14 @@ namespace Starbeam_Droid
             level.LevelFailedEvent += (o, reason) => {
                 _totalscore = level.Score;
                 o.Dispose();
-                if (reason == GameOverReasonEnum.BackButtonPressed)
+                if (reason == GameOverReasonEnum.QUIT)
                 {
                     ShowStartMenu(-1);
                 }
                 else
                 {
                     ShowGameOver(reason);
-                    if (reason == GameOverReasonEnum.Dead)
+                    if (reason == GameOverReasonEnum.DIED)
                     {
                         TrackEvent("Level_Three_Died");
                     }
@@ -310,7 +310,7 @@ namespace Starbeam_Droid
 
         private void ShowLevel4Intro()
         {
-            _currentcontroller.SetMode(VirtualControllerType.Game);
+            _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
             LevelFourIntroScreen intro = new LevelFourIntroScreen(_gamewindow, Content, _currentcontroller);
             intro.VideoScreenCompleted += () => { StartLevelFour(); };
             _currentdisplay = intro;
@@ -318,7 +318,7 @@ namespace Starbeam_Droid
 
         private void StartLevelFour()
         {
-            _currentcontroller.SetMode(VirtualControllerType.Game);
+            _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
             LevelFour level = new LevelFour(GraphicsDevice, _gamewindow, _currentcontroller, Content, (int)InactiveSleepTime.TotalSeconds, _totalscore);
             level.LevelCompletedEvent += (o) => {
                 _totalscore = level.Score;
@@ -332,14 +332,14 @@ namespace Starbeam_Droid
             level.LevelFailedEvent += (o, reason) => {
                 _totalscore = level.Score;
                 o.Dispose();
-                if (reason == GameOverReasonEnum.BackButtonPressed)
+                if (reason == GameOverReasonEnum.QUIT)
                 {
                     ShowStartMenu(-1);
                 }
                 else
                 {
                     ShowGameOver(reason);
-                    if (reason == GameOverReasonEnum.Dead)
+                    if (reason == GameOverReasonEnum.DIED)
                     {
                         TrackEvent("Level_Four_Died");
                     }
@@ -355,14 +355,14 @@ namespace Starbeam_Droid
 
         private void ShowGameOver(GameOverReasonEnum reason)
         {
-            _currentcontroller.SetMode(VirtualControllerType.Game);
+            _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
             GameOverScreen screen = new GameOverScreen(_gamewindow, Content, _currentcontroller, reason, _totalscore);
             HighScoresTable scoresmanager = new HighScoresTable();
             // The returned index gives the new score's position in the table and is passed on to
             // the start menu. An index of 0 means a new top score.
             int scoreindex = scoresmanager.UpdateScoreTable(_totalscore);
-            _currentcontroller.SetMode(VirtualControllerType.Game);
-            ShareMenu sharemenu = new ShareMenu(_gamewindow, Content, _currentcontroller, _totalscore, ShareMenu.ShareScreenEnum.GameOver, true);
+            _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
+            ShareMenu sharemenu = new ShareMenu(_gamewindow, Content, _currentcontroller, _totalscore, ShareMenu.ShareScreenEnum.HIGHSCORE, true);
             // The advert runs only after the game-over screen is dismissed, and the menus are
             // shown only after it completes.
             screen.ScreenDismissedEvent += () => {
@@ -395,7 +395,7 @@ namespace Starbeam_Droid
 
         private void ShowGameCompletedScreen()
         {
-            _currentcontroller.SetMode(VirtualControllerType.Game);
+            _currentcontroller.SetMode(VirtualControllerType.SINGLETOUCH);
             GameCompletedScreen videoscreen = new GameCompletedScreen(_gamewindow, Content, _currentcontroller, _totalscore);
             HighScoresTable scoresmanager = new HighScoresTable();
             // The score is recorded when this screen is created, before the video plays, so
@@ -408,7 +408,7 @@ namespace Starbeam_Droid
 
         private void ShowShareCompleted(int highscoreindex)
         {
-            ShareMenu sharemenu = new ShareMenu(_gamewindow, Content, _currentcontroller, _totalscore, ShareMenu.ShareScreenEnum.GameCompleted, true);
+            ShareMenu sharemenu = new ShareMenu(_gamewindow, Content, _currentcontroller, _totalscore, ShareMenu.ShareScreenEnum.COMPLETED, true);
             sharemenu.ScreenDismissed += (o) => {
                 ShowStartMenu(highscoreindex);
                 new ReviewsManager().ShowShowReview();

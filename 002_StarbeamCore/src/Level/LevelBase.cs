@@ -21,10 +21,6 @@ namespace StarbeamCore.Level
   using System.Collections.Generic;
   using System.Linq;
 
-  public delegate void LevelFailedEventDelegate(LevelBase level, GameOverReasonEnum reason);
-
-  public delegate void LevelEventDelegate(LevelBase level);
-
 
   /// <summary>
   /// Level Classs
@@ -616,7 +612,7 @@ namespace StarbeamCore.Level
       //write some text instructions
       sb.Begin();
       
-      string prompt =  _playercontroller.InputPromptString + " " + _translator.Translate("ToContinue");
+      string prompt =  _translator.Translate(_playercontroller.InputPromptString) + " " + _translator.Translate("ToContinue");
       Vector2 textsize = _informationfont.MeasureString(prompt);
       x = _camerawindow.Width / 2 - (int)(textsize.X / 2);
       // The continue prompt is centred on the screen midline and the quit prompt sits one text
@@ -624,7 +620,7 @@ namespace StarbeamCore.Level
       y = _camerawindow.Height / 2 - (int)(textsize.Y / 2);
       sb.DrawString(_informationfont, prompt, new Vector2(x,y), Color.Yellow);
 
-      prompt =  _playercontroller.ExitPromptString + " " + _translator.Translate("ToQuit");
+      prompt =  _translator.Translate(_playercontroller.ExitPromptString) + " " + _translator.Translate("ToQuit");
       textsize = _informationfont.MeasureString(prompt);
       x = _camerawindow.Width / 2 - (int)(textsize.X / 2);
       y = _camerawindow.Height / 2 + (int)(textsize.Y / 2);

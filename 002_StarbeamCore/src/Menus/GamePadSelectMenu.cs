@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework.Media;
 using StarbeamCore.AudioManager;
 using StarbeamCore.ControlDevices;
+using StarbeamCore.Displays;
 using StarbeamCore.Level;
 using StarbeamCore.Sprite;
 

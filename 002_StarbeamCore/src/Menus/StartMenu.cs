@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Media;
 using StarbeamCore.AudioManager;
 using StarbeamCore.ControlDevices;
 using StarbeamCore.Highscores;
-using StarbeamCore.Solo_Game_Editor;
 using StarbeamCore.Sprite;
 using StarbeamCore.Translation;
 using Xamarin.Essentials;

@@ -305,13 +305,13 @@ namespace StarbeamCore.Player
                         // 2000, speed 2000 and damage 100.
                         _projectilemanager.CreateProjectile(
                         new Vector2(_position.X + _size.X, _position.Y + (_size.Y / 2)),
-                        new Vector2(-1, 0), 2000, 2000, 100, ProjectileType.PLAYER);
+                        new Vector2(1, 0), 2000, 2000, 100, ProjectileType.PLAYER);
                     }
                     else
                     {
                         _projectilemanager.CreateProjectile(
                             new Vector2(_position.X, _position.Y + (_size.Y / 2)),
-                            new Vector2(1, 0), 2000, 2000, 100, ProjectileType.PLAYER);
+                            new Vector2(-1, 0), 2000, 2000, 100, ProjectileType.PLAYER);
                     }
 
                     try
