@@ -21,7 +21,6 @@ namespace StarbeamCore.Level
   using System.Collections.Generic;
   using System.Linq;
 
-
   /// <summary>
   /// Level Classs
   /// </summary>

@@ -130,9 +130,8 @@ namespace StarbeamCore.Menus
             this._allowquit = allowquit;
             this._ispremium = ispremium;
             this._translator = TranslationManager.CurrentInstance;
-            // This runs before the quit flag is set, and before the translator is set if the base
-            // constructor does not set it. The exit option would then never be added, and the
-            // prompt text could not be translated. The seed passed here is ignored, because the
+            // This runs after the quit flag and the translator are set, since it adds the exit
+            // option and translates the prompts. The seed passed here is ignored, because the
             // override always passes 0 to the base.
             this.LoadContent(content, 0);
             // Version tracking is started here so the version and build drawn on the main screen
