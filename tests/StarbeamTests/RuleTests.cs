@@ -4,7 +4,9 @@ using System.Globalization;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input.Touch;
 using StarbeamCore.AnimatedVideoScreens;
+using StarbeamCore.Backgrounds;
 using StarbeamCore.ControlDevices;
 using StarbeamCore.ControlDevices.Helpers;
 using StarbeamCore.Highscores;
@@ -13,7 +15,9 @@ using StarbeamCore.Level.AI;
 using StarbeamCore.Level.Levels;
 using StarbeamCore.Menus;
 using StarbeamCore.Objects;
+using StarbeamCore.Objects.AI;
 using StarbeamCore.Objects.AI.Enemies;
+using StarbeamCore.Objects.Projectiles;
 using StarbeamCore.Reviews;
 using StarbeamCore.Sprite;
 using StarbeamCore.Translation;
@@ -53,13 +57,22 @@ namespace StarbeamTests
         {
             Run(game =>
             {
+                var (width, height) = (TouchPanel.DisplayWidth, TouchPanel.DisplayHeight);
                 try
                 {
                     TouchConvertor.Initialise(new Rectangle(240, 0, 960, 540), 0.5f);
                     Assert.Equal(new Vector2(960, 540), TouchConvertor.Instance.ConvertTouchToGameWindowSpace(new Vector2(720, 270)));
+
+                    // A touch panel three quarters the display's size scales touches up by 4/3.
+                    TouchPanel.DisplayWidth = 1440;
+                    TouchPanel.DisplayHeight = 810;
+                    TouchConvertor.Initialise(Canvas, 1f);
+                    Assert.Equal(new Vector2(960, 540), TouchConvertor.Instance.ConvertTouchToGameWindowSpace(new Vector2(720, 405)));
                 }
                 finally
                 {
+                    TouchPanel.DisplayWidth = width;
+                    TouchPanel.DisplayHeight = height;
                     TouchConvertor.Initialise(Canvas, 1f);
                 }
             });
@@ -193,7 +206,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void DestroyedBuildingCostsItsScoreOnce()
+        public void DestroyedBuildingOrEnemyCountsItsScoreOnce()
         {
             Run(game =>
             {
@@ -202,6 +215,21 @@ namespace StarbeamTests
                 level.Update(16);
                 level.Update(16);
                 Assert.Equal(-1000, level.Score);
+
+                // Two shots reach the same saucer in one frame.
+                var enemies = Get<List<ICollidable>>(level, "_activeobjects");
+                while (enemies.Count == 0)
+                {
+                    level.Update(100);
+                }
+                var projectiles = Get<ProjectileManager>(level, "_projectiles");
+                for (int shot = 0; shot < 2; shot++)
+                {
+                    projectiles.CreateProjectile(enemies[0].CenteredPosition, new Vector2(1, 0), 2000, 2000, 1000, ProjectileType.PLAYER);
+                }
+                var score = ((SaucerBase)enemies[0]).ScoreValue;
+                level.Update(1);
+                Assert.Equal(score - 1000, level.Score);
             });
         }
 
@@ -304,6 +332,61 @@ namespace StarbeamTests
                 Assert.Equal(0, completed);
                 level.Update(300);
                 Assert.Equal(1, completed);
+            });
+        }
+
+        /// <summary>
+        /// What the drawing leaves on a 200x400 target that starts out clear.
+        /// </summary>
+        private static Color[] Drawn(GraphicsDevice device, Action<SpriteBatch> draw)
+        {
+            using var target = new RenderTarget2D(device, 200, 400);
+            using var sb = new SpriteBatch(device);
+            device.SetRenderTarget(target);
+            device.Clear(Color.Transparent);
+            draw(sb);
+            device.SetRenderTarget(null);
+            var pixels = new Color[200 * 400];
+            target.GetData(pixels);
+            return pixels;
+        }
+
+        [Fact]
+        public void FlippedSpritesAndParticlesAreDrawnWhereTheyArePlaced()
+        {
+            Run(game =>
+            {
+                using var texture = new Texture2D(game.GraphicsDevice, 2, 1);
+                texture.SetData(new[] { Color.Red, Color.Blue });
+                var pixels = Drawn(game.GraphicsDevice, sb =>
+                {
+                    new SpriteMap(texture, new Vector2(2, 1), 1).Draw(sb, 0, new Rectangle(0, 0, 20, 10), true);
+                    new SpriteMap(texture, new Vector2(2, 1), 1, Vector2.Zero).DrawRotated(sb, 0, new Rectangle(40, 0, 20, 10), 0f, true);
+                });
+                Assert.True(pixels[5 * 200 + 5].B > pixels[5 * 200 + 5].R);
+                Assert.True(pixels[5 * 200 + 45].B > pixels[5 * 200 + 45].R);
+                Assert.Equal(Color.Transparent, pixels[5 * 200 + 35]);
+
+                // The share menu's fountain: a new particle is drawn at the spawn point itself.
+                var sheet = new SpriteMap(game.Content.Load<Texture2D>("Particles/particles"), new Vector2(64, 64), 1);
+                var fountain = Activator.CreateInstance(typeof(SpriteMap).Assembly.GetType("StarbeamCore.Animations.ParticleAnimation"), sheet, new Vector2(100, 200), 2000, 4000);
+                Call(fountain, "Update", 1.0);
+                pixels = Drawn(game.GraphicsDevice, sb => Call(fountain, "Draw", sb));
+                Assert.NotEqual(0, pixels[210 * 200 + 110].A);
+            });
+        }
+
+        [Fact]
+        public void ParallaxStripScaledBelowItsTextureHeightStillFillsTheLayer()
+        {
+            Run(game =>
+            {
+                var layer = new ScrollableBackgroundLayer(game.GraphicsDevice, Canvas, 1920, 1080, ScrollableBackgroundLayerBase.LayerMod.FOREGROUND);
+                layer.AddRepeatringSpriteToLayer(game.Content.Load<Texture2D>("Level1/groundtile"), 500, 32);
+                var pixels = new Color[1920 * 1080];
+                layer.Texture.GetData(pixels);
+                Assert.NotEqual(0, pixels[510 * 1920 + 10].A);
+                Assert.NotEqual(0, pixels[510 * 1920 + 1900].A);
             });
         }
 

@@ -172,8 +172,8 @@ namespace StarbeamCore.AnimatedVideoScreens
                 if (split[i].Length <= c)
                 {
                     // The +1 counts the joining space; the first line starts with a space that
-                    // Trim removes.
-                    if ((line.Length + (split[i].Length + 1)) > c)
+                    // Trim removes, so a first word of exactly c characters starts no empty line.
+                    if (line.Length > 0 && (line.Length + (split[i].Length + 1)) > c)
                     {
                         _scrollingtext.Add(line.Trim());
                         line = split[i];
@@ -226,8 +226,9 @@ namespace StarbeamCore.AnimatedVideoScreens
                 _scrollingtext.Add(text);
                 return;
             }
-            // With c=40 and a 10 character heading, (40-8)/2 gives 16 dashes per side.
-            int numdashes = ((c -(( text.Trim().Length)-2)) / 2);
+            // With c=40 and a 10 character heading, (40-12)/2 gives 14 dashes per side, 40
+            // characters in all.
+            int numdashes = ((c -(( text.Trim().Length)+2)) / 2);
             string s = "";
             for (int i = 0; i < numdashes; i++)
             {

@@ -63,8 +63,8 @@ namespace StarbeamCore.Animations
                 int vely = _randomiser.Next(100)+100;
                 int size = _randomiser.Next(50) + 25;
                 int rotspeed = _randomiser.Next(720) - 360;
-                // Next(Length-1) returns 0..2, so only the first three colours are ever picked.
-                Color color = _colors[_randomiser.Next(_colors.Length-1)];
+                // Next(Length) returns 0..3, so any of the four colours is picked.
+                Color color = _colors[_randomiser.Next(_colors.Length)];
                 Particles.Add(new
                     Particle(
                         _position,
@@ -81,9 +81,8 @@ namespace StarbeamCore.Animations
         {
             foreach(var p in Particles)
             {
-                // The spawn Y is added again here although particle positions already start from
-                // it, so the drawn height is offset by _position.Y.
-                Rectangle r = new Rectangle((int)p.Position.X, (int)(p.Position.Y + _position.Y), p.Size, p.Size);
+                // Particle positions already start from the spawn point.
+                Rectangle r = new Rectangle((int)p.Position.X, (int)p.Position.Y, p.Size, p.Size);
                 _spritesheet.DrawRotated(sb, p.SpriteIndex, r, p.Angle, p.Colour * p.Alpha, false);
             }
 

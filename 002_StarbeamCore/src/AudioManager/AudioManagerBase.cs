@@ -24,13 +24,11 @@ namespace StarbeamCore.AudioManager
         }
 
         /// <summary>
-        /// Clearing _isinitialised makes the next PlayMusic turn music back on when audio control
-        /// is available, even if the user had it off.
+        /// Stops the music and keeps the user's choice, so BringToForeground plays again only when
+        /// music was on.
         /// </summary>
         public void SendToBackground()
         {
-            _isinitialised = false;
-            _gamemusicenabled = false;
             Stop();
         }
 

@@ -46,14 +46,14 @@ namespace StarbeamCore.Backgrounds
 
             // Work out scale for current window.
             float scale = (float)scaleheight / (float)texture.Height;
-            // The width is scaled by the height ratio, so the tiles keep their aspect when
-            // stretched to scaleheight.
-            Rectangle worldloc = new Rectangle(0, posy, (int)(_dynamictexture.Width* scale), scaleheight);
+            // The strip spans the whole layer and its source is widened by the inverse of the
+            // height ratio, so the tiles keep their aspect when stretched to scaleheight.
+            Rectangle worldloc = new Rectangle(0, posy, _dynamictexture.Width, scaleheight);
 
             // We want the image to repeat across the horizontal axis of the texture.
             _sb.Begin(SpriteSortMode.BackToFront, null, SamplerState.LinearWrap);
 
-            _sb.Draw(texture, worldloc, new Rectangle(0, 0, _dynamictexture.Width, texture.Height), Color.White);
+            _sb.Draw(texture, worldloc, new Rectangle(0, 0, (int)(_dynamictexture.Width / scale), texture.Height), Color.White);
            
 
             _sb.End();

@@ -78,9 +78,9 @@ namespace StarbeamCore.Backgrounds
 
         protected void GenerateBuffer()
         {
-            // PlatformContents asks to keep the contents across render target switches, because
-            // the layer is drawn only once and reused.
-            _dynamictexture = new RenderTarget2D(_sb.GraphicsDevice, LayerWidth, _mapheight, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PlatformContents);
+            // PreserveContents keeps the contents across render target switches, because the layer
+            // is drawn only once and reused.
+            _dynamictexture = new RenderTarget2D(_sb.GraphicsDevice, LayerWidth, _mapheight, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
 
             _sb.GraphicsDevice.SetRenderTarget(_dynamictexture);
             _sb.GraphicsDevice.Clear(Color.Transparent);

@@ -44,11 +44,11 @@ namespace StarbeamCore.Backgrounds
         {
             _sb.GraphicsDevice.SetRenderTarget(_dynamictexture);
             // Scale keeps the aspect ratio: a 100px high texture scaled to 50 gives scale 0.5, so
-            // the strip is half the buffer width wide.
+            // the source is twice the buffer width wide and the strip still fills the buffer.
             float scale = (float)scaleheight / (float)texture.Height;
-            Rectangle r = new Rectangle(0, posy, (int)((float)_dynamictexture.Width * scale), scaleheight);
+            Rectangle r = new Rectangle(0, posy, _dynamictexture.Width, scaleheight);
             _sb.Begin(SpriteSortMode.BackToFront, null, SamplerState.LinearWrap, null, null, null);
-            _sb.Draw(texture, r, new Rectangle(0, 0, _dynamictexture.Width, texture.Height), Color.White);
+            _sb.Draw(texture, r, new Rectangle(0, 0, (int)((float)_dynamictexture.Width / scale), texture.Height), Color.White);
             _sb.End();
             _sb.GraphicsDevice.SetRenderTarget(null);
         }

@@ -24,7 +24,7 @@ namespace StarbeamCore.ControlDevices
 
         public bool IsVirtualController => true;
 
-        public string InputPromptString => "TapScreen";
+        public string InputPromptString => _activedevice.InputPromptString;
 
         public string ExitPromptString => "FlickLeft";
         public TouchScreenVirtualController(Microsoft.Xna.Framework.Rectangle touchscreenwindow,ContentManager content)

@@ -116,9 +116,8 @@ public class MapCameraHelper
 
         //Multiply the movement vector by the calculated speed (Pixels per Millisecond)
         move *= (float)speed;
-        // Stops exactly on target instead of overshooting. This compares the signed X, so a
-        // leftward step never satisfies it and always moves by the step.
-        if (move.X >= dist)
+        // Stops exactly on target instead of overshooting, in either direction.
+        if (Math.Abs(move.X) >= dist)
         {
             this._currentpos = targetposx;
         }

@@ -468,9 +468,9 @@ namespace StarbeamCore.Level
             LevelFailedEvent(this, GameOverReasonEnum.DESTROYED);
           }
 
-          // The round only moves on when the AI manager reports its round is done; a death in the
-          // same frame has already switched the state to DYING.
-          if (_aimanager.LevelCompleted)
+          // The round only moves on when the AI manager reports its round is done, and not when a
+          // death in the same frame has already switched the state to DYING.
+          if (_levelplaystate == LevelStateEnum.PLAYING && _aimanager.LevelCompleted)
           {
             _levelround++;
             _levelplaystate = LevelStateEnum.LOADING_NEXT_ROUND;
@@ -797,8 +797,8 @@ namespace StarbeamCore.Level
         // A word longer than the maximum line length is dropped entirely, not split.
         if (words[i].Length <= maxlinelength)
         {
-          //check to see if the next line if full
-          if (line.Length + words[i].Length + 1 > maxlinelength)
+          //check to see if the next line if full; an empty line takes the first word whole
+          if (line.Length > 0 && line.Length + words[i].Length + 1 > maxlinelength)
           {
             lines.Add(line.Trim());
             line = words[i];

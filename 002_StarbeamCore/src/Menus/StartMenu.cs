@@ -220,10 +220,9 @@ namespace StarbeamCore.Menus
                     string buildstring = VersionTracking.CurrentVersion + " " + _translator.Translate("build")
                         + " " + VersionTracking.CurrentBuild;
                     var vertext = _translator.Translate("Version:") + " " + buildstring;
-                    // The height is measured with the menu font, but the text is drawn with the
-                    // build font. The 10-pixel bottom margin is therefore only exact when the two
-                    // fonts have the same line height.
-                    Vector2 buildsize = _menufont.MeasureString(vertext);
+                    // The height is measured with the build font the text is drawn with, so it sits
+                    // 10 pixels above the bottom.
+                    Vector2 buildsize = _buildfont.MeasureString(vertext);
                     sb.Begin();
                     sb.DrawString(_buildfont, vertext,
                         new Vector2(_camerawindow.Left + 10, _camerawindow.Bottom - buildsize.Y - 10),

@@ -354,9 +354,8 @@ namespace StarbeamCore.Player
             //Restart shield recharge timer after being hit
             _shieldrechargeratetimer = 6000; 
 
-            // Returns true only when the damage takes life below zero; landing exactly on zero
-            // returns false even though the ship is then dead.
-            if (_liferemaining < 0)
+            // Returns true when the damage takes life to zero or below, the hit that kills the ship.
+            if (_liferemaining < 1)
             {
                 _liferemaining = 0;
                 

@@ -115,12 +115,13 @@ namespace StarbeamCore.Sprite
                 // keep the pivot on the same visible point.
                 rotationorigin = new Vector2(_framesize.X - _rotationorigin.X, _rotationorigin.Y);
                 // Turns the angle by a half turn so a mirrored sprite keeps facing along the same
-                // line as the unmirrored one.
+                // line as the unmirrored one; the half turn about the mirrored origin puts the
+                // sprite back where the unmirrored origin's shift below places it.
                 angledegrees -= 180;
             }
             float angleradians = MathHelper.ToRadians(angledegrees);
             sb.Begin();
-            sb.Draw(_texture, GetDrawDestinationwithRotationOffset(destination), GetAnimatedSourceRectangle(spriteindex, frame), Color.White, angleradians, rotationorigin, spriteeffect, 0f);
+            sb.Draw(_texture, GetDrawDestinationwithRotationOffset(destination, _rotationorigin), GetAnimatedSourceRectangle(spriteindex, frame), Color.White, angleradians, rotationorigin, spriteeffect, 0f);
             sb.End();
         }
     }

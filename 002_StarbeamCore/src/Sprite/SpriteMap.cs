@@ -51,10 +51,11 @@ namespace StarbeamCore.Sprite
         }
 
         /// <summary>
-        /// The returned rectangle is shifted by the rotation origin scaled to the destination size,
-        /// because SpriteBatch draws a rotated sprite with its origin at the destination position.
+        /// The returned rectangle is shifted by the given rotation origin scaled to the destination
+        /// size, because SpriteBatch draws a rotated sprite with its origin at the destination
+        /// position.
         /// </summary>
-        protected Rectangle GetDrawDestinationwithRotationOffset(Rectangle destination)
+        protected Rectangle GetDrawDestinationwithRotationOffset(Rectangle destination, Vector2 rotationorigin)
         {
             //This function will calculate the destination drawing size for a rotated sprite
             //taking into account the rotation origin point
@@ -64,7 +65,7 @@ namespace StarbeamCore.Sprite
             float scaley = destination.Height / _framesize.Y;
 
             //calculate new destination from roation origin 
-            return new Rectangle(destination.Left + (int)(_rotationorigin.X * scalex), destination.Top + (int)(_rotationorigin.Y * scaley),
+            return new Rectangle(destination.Left + (int)(rotationorigin.X * scalex), destination.Top + (int)(rotationorigin.Y * scaley),
                 //width and height don't change
                 destination.Width, destination.Height);
             
@@ -75,7 +76,8 @@ namespace StarbeamCore.Sprite
             // Each draw call opens and closes its own batch, so callers must not already be inside
             // Begin.
             sb.Begin();
-            sb.Draw(_texture, destination, GetSourceRectangle(frame),Color.White);
+            sb.Draw(_texture, destination, GetSourceRectangle(frame), Color.White, 0f, Vector2.Zero,
+                fliphorizontal ? SpriteEffects.FlipHorizontally : SpriteEffects.None, 0f);
             sb.End();
         }
         //Adds a rotation parameter and a colour tint parameter to the standard draw function
@@ -97,12 +99,13 @@ namespace StarbeamCore.Sprite
             {
                 spriteflip = SpriteEffects.FlipHorizontally;
                 // Flipping mirrors the texture, so the origin is mirrored across the frame width
-                // to keep the pivot on the same part of the sprite.
+                // to keep the pivot on the same part of the sprite, and the destination is shifted
+                // by the same mirrored origin.
                 rotateorigin = new Vector2(_framesize.X - _rotationorigin.X, _rotationorigin.Y);
             }
             
             sb.Begin();
-            sb.Draw(_texture, GetDrawDestinationwithRotationOffset(destination), GetSourceRectangle(frame), tintcolour,
+            sb.Draw(_texture, GetDrawDestinationwithRotationOffset(destination, rotateorigin), GetSourceRectangle(frame), tintcolour,
                 radians, rotateorigin, spriteflip, 0);
             sb.End();
       }

@@ -51,10 +51,9 @@ namespace StarbeamCore.ControlDevices.Helpers
 
         Vector2 ConvertToScreenSpace(Vector2 touchpos)
         {
-            // Integer division runs before the float conversion, so for example 2560/1920 gives 1
-            // rather than 1.33.
-            float xscale = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width / TouchPanel.DisplayWidth;
-            float yscale = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height / TouchPanel.DisplayHeight;
+            // Divided as floats, so for example 2560/1920 gives 1.33 rather than 1.
+            float xscale = (float)GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width / TouchPanel.DisplayWidth;
+            float yscale = (float)GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height / TouchPanel.DisplayHeight;
             return new Vector2(touchpos.X* xscale, touchpos.Y* yscale);
         }
     }

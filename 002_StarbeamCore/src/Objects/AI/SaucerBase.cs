@@ -127,11 +127,12 @@ namespace StarbeamCore.Objects.AI
 
         /// <summary>
         /// Plays the hit sound on every hit; returns true only on the hit that brings life to 0 or
-        /// below, and life is clamped at 0.
+        /// below, and life is clamped at 0, so a later hit on the wreck reports no second kill.
         /// </summary>
         public override bool Hit(int damage)
         {
             _hitsound.Play();
+            if (_life < 1) return false;
             _life -= damage;
             if (_life < 1)
             {

@@ -34,9 +34,9 @@ namespace StarbeamCore.Objects.AI.Enemies
         {
             get
             {
-                // The shield shows only while life differs from exactly 100; at 100 (half of its
-                // starting 200) it becomes invisible.
-                if (_life == 100) return 0f;
+                // The shield shows only while life is above 100; at 100 (half of its starting 200)
+                // or below it is invisible.
+                if (_life <= 100) return 0f;
                 return 1f;
             }
         }

@@ -45,10 +45,11 @@ namespace StarbeamCore.Objects.AI.Enemies
 
         /// <summary>
         /// Returns true only when this hit takes life to zero or below; life is then clamped at
-        /// zero.
+        /// zero, so a later hit on the wreck reports no second kill.
         /// </summary>
         public override bool Hit(int damage)
         {
+            if (_life < 1) return false;
             _life -= damage;
             if (_life < 1)
             {
