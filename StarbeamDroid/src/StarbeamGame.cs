@@ -31,8 +31,6 @@ namespace Starbeam_Droid
         private AdvertManager _advertmanager;
         private int _totalscore;
 
-        public object AdvertCompletedDelgate { get; private set; }
-
         public StarbeamGame(AdvertManager admanager)
         {
             _graphics = new GraphicsDeviceManager(this);
@@ -376,7 +374,7 @@ namespace Starbeam_Droid
                     {
                         sharemenu.ScreenDismissed += (o) => {
                             ShowStartMenu(0);
-                            new ReviewsManager().ShowShowReview();
+                            new ReviewsManager().ShowReview();
                         };
                         MediaPlayer.Play(Content.Load<Song>("Music/GameFinished"));
                         _currentdisplay = sharemenu;
@@ -384,7 +382,7 @@ namespace Starbeam_Droid
                     else
                     {
                         ShowStartMenu(scoreindex);
-                        new ReviewsManager().ShowShowReview();
+                        new ReviewsManager().ShowReview();
                     }
                 };
                 _advertmanager.AdvertCompleted += ac;
@@ -411,7 +409,7 @@ namespace Starbeam_Droid
             ShareMenu sharemenu = new ShareMenu(_gamewindow, Content, _currentcontroller, _totalscore, ShareMenu.ShareScreenEnum.COMPLETED, true);
             sharemenu.ScreenDismissed += (o) => {
                 ShowStartMenu(highscoreindex);
-                new ReviewsManager().ShowShowReview();
+                new ReviewsManager().ShowReview();
             };
             _currentdisplay = sharemenu;
 

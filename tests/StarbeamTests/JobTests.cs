@@ -283,8 +283,8 @@ namespace StarbeamTests
                 reviews.IncrementPlaysCount();
             }
 
-            Assert.Contains("review requested", Output(reviews.ShowShowReview));
-            Assert.Equal("", Output(reviews.ShowShowReview));
+            Assert.Contains("review requested", Output(reviews.ShowReview));
+            Assert.Equal("", Output(reviews.ShowReview));
         }
 
         [Fact]

@@ -110,7 +110,7 @@ namespace StarbeamTests
             Assert.Equal(1, reviews.GetCount);
             reviews.IncrementPlaysCount();
             Assert.Equal(2, reviews.GetCount);
-            Assert.Equal("", Output(reviews.ShowShowReview));
+            Assert.Equal("", Output(reviews.ShowReview));
 
             SecureStorage.SetAsync("PlayerPlayCount", "many");
             Assert.Equal(0, reviews.GetCount);
@@ -382,7 +382,7 @@ namespace StarbeamTests
             Run(game =>
             {
                 var layer = new ScrollableBackgroundLayer(game.GraphicsDevice, Canvas, 1920, 1080, ScrollableBackgroundLayerBase.LayerMod.FOREGROUND);
-                layer.AddRepeatringSpriteToLayer(game.Content.Load<Texture2D>("Level1/groundtile"), 500, 32);
+                layer.AddRepeatingSpriteToLayer(game.Content.Load<Texture2D>("Level1/groundtile"), 500, 32);
                 var pixels = new Color[1920 * 1080];
                 layer.Texture.GetData(pixels);
                 Assert.NotEqual(0, pixels[510 * 1920 + 10].A);

@@ -17,7 +17,7 @@ namespace StarbeamCore.Backgrounds
         }
 
         // Add a sprite to the layer image
-        public void AddRepeatringSpriteToLayer(Texture2D texture, int posy)
+        public void AddRepeatingSpriteToLayer(Texture2D texture, int posy)
         {
             _sb.GraphicsDevice.SetRenderTarget(_dynamictexture);
 
@@ -38,7 +38,7 @@ namespace StarbeamCore.Backgrounds
             _sb.GraphicsDevice.SetRenderTarget(null);
         }
 
-        public void AddRepeatringSpriteToLayer(Texture2D texture, int posy, int scaleheight)
+        public void AddRepeatingSpriteToLayer(Texture2D texture, int posy, int scaleheight)
         {
             _sb.GraphicsDevice.SetRenderTarget(_dynamictexture);
 

@@ -26,7 +26,7 @@ namespace StarbeamCore.Backgrounds
             GenerateBuffer();
         }
 
-        public void AddRepeatringSpriteToLayer(Texture2D texture, int posy)
+        public void AddRepeatingSpriteToLayer(Texture2D texture, int posy)
         {
             // Draws straight into the layer's render target; the target is reset to the back
             // buffer afterwards so later draws go to the screen.
@@ -40,7 +40,7 @@ namespace StarbeamCore.Backgrounds
             _sb.GraphicsDevice.SetRenderTarget(null);
         }
 
-        public void AddRepeatringSpriteToLayer(Texture2D texture, int posy, int scaleheight)
+        public void AddRepeatingSpriteToLayer(Texture2D texture, int posy, int scaleheight)
         {
             _sb.GraphicsDevice.SetRenderTarget(_dynamictexture);
             // Scale keeps the aspect ratio: a 100px high texture scaled to 50 gives scale 0.5, so

@@ -59,7 +59,7 @@ namespace StarbeamCore.Reviews
         /// The review is requested only after more than two plays and only once, because the stored
         /// timestamp stops any later request.
         /// </summary>
-        public void ShowShowReview()
+        public void ShowReview()
         {
             if (GetCount > 2)
             {

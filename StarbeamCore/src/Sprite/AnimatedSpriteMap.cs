@@ -121,7 +121,7 @@ namespace StarbeamCore.Sprite
             }
             float angleradians = MathHelper.ToRadians(angledegrees);
             sb.Begin();
-            sb.Draw(_texture, GetDrawDestinationwithRotationOffset(destination, _rotationorigin), GetAnimatedSourceRectangle(spriteindex, frame), Color.White, angleradians, rotationorigin, spriteeffect, 0f);
+            sb.Draw(_texture, GetDrawDestinationWithRotationOffset(destination, _rotationorigin), GetAnimatedSourceRectangle(spriteindex, frame), Color.White, angleradians, rotationorigin, spriteeffect, 0f);
             sb.End();
         }
     }

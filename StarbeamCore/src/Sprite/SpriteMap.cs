@@ -55,7 +55,7 @@ namespace StarbeamCore.Sprite
         /// size, because SpriteBatch draws a rotated sprite with its origin at the destination
         /// position.
         /// </summary>
-        protected Rectangle GetDrawDestinationwithRotationOffset(Rectangle destination, Vector2 rotationorigin)
+        protected Rectangle GetDrawDestinationWithRotationOffset(Rectangle destination, Vector2 rotationorigin)
         {
             //This function will calculate the destination drawing size for a rotated sprite
             //taking into account the rotation origin point
@@ -105,7 +105,7 @@ namespace StarbeamCore.Sprite
             }
             
             sb.Begin();
-            sb.Draw(_texture, GetDrawDestinationwithRotationOffset(destination, rotateorigin), GetSourceRectangle(frame), tintcolour,
+            sb.Draw(_texture, GetDrawDestinationWithRotationOffset(destination, rotateorigin), GetSourceRectangle(frame), tintcolour,
                 radians, rotateorigin, spriteflip, 0);
             sb.End();
       }

@@ -103,14 +103,14 @@ namespace StarbeamCore.Level.Levels
 
             // Still layers
             var medbackgroundlayer = new ScrollableBackgroundLayer(_graphicsdevice, _camerawindow, (int)_mapwidth, _camerawindow.Height, ScrollableBackgroundLayerBase.LayerMod.MIDDLE);
-            medbackgroundlayer.AddRepeatringSpriteToLayer(content.Load<Texture2D>("Level4/Mountains"), _groundy - 600 + 32, 600);
+            medbackgroundlayer.AddRepeatingSpriteToLayer(content.Load<Texture2D>("Level4/Mountains"), _groundy - 600 + 32, 600);
             _backgrounds.Add(medbackgroundlayer);
 
             // Foreground
             var groundtile = content.Load<Texture2D>("Level4/GroundTile");
             var foreground = new ScrollableBackgroundTileLayer(_graphicsdevice, _camerawindow, (int)_mapwidth, _camerawindow.Height, ScrollableBackgroundLayerBase.LayerMod.FOREGROUND, groundtile.Width);
-            foreground.AddRepeatringSpriteToLayer(groundtile, _groundy, 64);
-            foreground.AddRepeatringSpriteToLayer(content.Load<Texture2D>("Level4/GroundTileDecoration"), _groundy - 64, 64);
+            foreground.AddRepeatingSpriteToLayer(groundtile, _groundy, 64);
+            foreground.AddRepeatingSpriteToLayer(content.Load<Texture2D>("Level4/GroundTileDecoration"), _groundy - 64, 64);
             _backgrounds.Add(foreground);
 
             // Building(s)

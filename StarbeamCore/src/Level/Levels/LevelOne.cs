@@ -68,15 +68,15 @@ namespace StarbeamCore.Level.Levels
             ScrollableBackgroundLayer layer2 = new ScrollableBackgroundLayer(_graphicsdevice, _camerawindow, (int)_mapwidth, _camerawindow.Height, ScrollableBackgroundLayerBase.LayerMod.MIDDLE);
             // The mountain sprite is 1200 high and placed so its bottom edge sits on the ground
             // line.
-            layer2.AddRepeatringSpriteToLayer(content.Load<Texture2D>("Level1/Mountains"), _groundy - 1200, 1200);
+            layer2.AddRepeatingSpriteToLayer(content.Load<Texture2D>("Level1/Mountains"), _groundy - 1200, 1200);
             _backgrounds.Add(layer2);
 
             Texture2D groundtile = content.Load<Texture2D>("Level1/groundtile");
             ScrollableBackgroundTileLayer layer1 = new ScrollableBackgroundTileLayer(_graphicsdevice, _camerawindow, (int)_mapwidth, _camerawindow.Height, ScrollableBackgroundLayerBase.LayerMod.FOREGROUND, groundtile.Width);
             // The decoration strip is 60 high and drawn from _groundy - 60, so it rests right on
             // top of the ground tiles.
-            layer1.AddRepeatringSpriteToLayer(groundtile, _groundy, 64);
-            layer1.AddRepeatringSpriteToLayer(content.Load<Texture2D>("Level1/GroundTileDecoration"), _groundy - 60, 60);
+            layer1.AddRepeatingSpriteToLayer(groundtile, _groundy, 64);
+            layer1.AddRepeatingSpriteToLayer(content.Load<Texture2D>("Level1/GroundTileDecoration"), _groundy - 60, 60);
             _backgrounds.Add(layer1);
 
             AnimatedSpriteMap sheet = new AnimatedSpriteMap(content.Load<Texture2D>("Level1/Building"), new Vector2(256, 128), 5, 0);

@@ -43,13 +43,13 @@ namespace StarbeamCore.Level.Levels
             ScrollableBackgroundLayer layer2 = new ScrollableBackgroundLayer(_graphicsdevice, _camerawindow, (int)_mapwidth, _camerawindow.Height, ScrollableBackgroundLayerBase.LayerMod.MIDDLE);
             // The +64 drops the 1200-high mountain layer by one ground-tile height compared with
             // level one.
-            layer2.AddRepeatringSpriteToLayer(content.Load<Texture2D>("Level3/Mountains"), _groundy - 1200 + 64, 1200);
+            layer2.AddRepeatingSpriteToLayer(content.Load<Texture2D>("Level3/Mountains"), _groundy - 1200 + 64, 1200);
             _backgrounds.Add(layer2);
 
             Texture2D groundtile = content.Load<Texture2D>("Level3/GroundTile");
             ScrollableBackgroundTileLayer layer1 = new ScrollableBackgroundTileLayer(_graphicsdevice, _camerawindow, (int)_mapwidth, _camerawindow.Height, ScrollableBackgroundLayerBase.LayerMod.FOREGROUND, groundtile.Width);
-            layer1.AddRepeatringSpriteToLayer(groundtile, _groundy, 64);
-            layer1.AddRepeatringSpriteToLayer(content.Load<Texture2D>("Level3/GroundTileDecoration"), _groundy - 70, 70);
+            layer1.AddRepeatingSpriteToLayer(groundtile, _groundy, 64);
+            layer1.AddRepeatingSpriteToLayer(content.Load<Texture2D>("Level3/GroundTileDecoration"), _groundy - 70, 70);
             _backgrounds.Add(layer1);
 
             // Sheet frames are 400 x 200 with a second sheet value of 5, unlike level one's 0;

@@ -41,15 +41,15 @@ namespace StarbeamCore.Level.Levels
 
             ScrollableBackgroundLayer layer2 = new ScrollableBackgroundLayer(_graphicsdevice, _camerawindow, (int)_mapwidth, _camerawindow.Height, ScrollableBackgroundLayerBase.LayerMod.MIDDLE);
             // The +64 drops the 1200-high hills layer by one ground-tile height.
-            layer2.AddRepeatringSpriteToLayer(content.Load<Texture2D>("Level2/Hills"), _groundy - 1200 + 64, 1200);
+            layer2.AddRepeatingSpriteToLayer(content.Load<Texture2D>("Level2/Hills"), _groundy - 1200 + 64, 1200);
             _backgrounds.Add(layer2);
 
             Texture2D groundtile = content.Load<Texture2D>("Level2/GroundTile");
             ScrollableBackgroundTileLayer layer1 = new ScrollableBackgroundTileLayer(_graphicsdevice, _camerawindow, (int)_mapwidth, _camerawindow.Height, ScrollableBackgroundLayerBase.LayerMod.FOREGROUND, groundtile.Width);
-            layer1.AddRepeatringSpriteToLayer(groundtile, _groundy, 64);
+            layer1.AddRepeatingSpriteToLayer(groundtile, _groundy, 64);
             // The decoration strip is 142 high and drawn from _groundy - 142, so it rests right on
             // the ground tiles.
-            layer1.AddRepeatringSpriteToLayer(content.Load<Texture2D>("Level2/GroundTileDecoration"), _groundy - 142, 142);
+            layer1.AddRepeatingSpriteToLayer(content.Load<Texture2D>("Level2/GroundTileDecoration"), _groundy - 142, 142);
             _backgrounds.Add(layer1);
 
 

@@ -28,7 +28,7 @@ namespace StarbeamCore.Objects.AI.Enemies
         private int _nextfiretime;
         private List<Building> _buildings;
         private Building _chosentarget;
-        private IAnimatedSpriteMap _laserprite;
+        private IAnimatedSpriteMap _lasersprite;
         private ITimedFrameAnimation _lasertimer;
         private SoundEffectInstance _lasersound;
         private IAnimatedSpriteMap _shieldsprite;
@@ -58,7 +58,7 @@ namespace StarbeamCore.Objects.AI.Enemies
         public BomberSaucer(IAnimatedSpriteMap sprite, IAnimatedSpriteMap lasersprite, IAnimatedSpriteMap shieldsprite, Vector2 startposition, int targety, int movementspeed, List<Building> targetbuildings, ProjectileManager projectilemanager, SoundEffect firesound, SoundEffect hitsound)
             : base(sprite, startposition, targety, movementspeed, FacingEnum.LEFT, 1, projectilemanager, firesound, hitsound, new Vector2(196, 128), 500, 300,200)
         {
-            _laserprite = lasersprite;
+            _lasersprite = lasersprite;
             _lasertimer = new RepeatTimedFrameAnimation(lasersprite.AnimationFrameCount, 250);
             _shieldsprite = shieldsprite;
 
@@ -326,7 +326,7 @@ namespace StarbeamCore.Objects.AI.Enemies
                     // The beam starts a quarter of the bomber's height above its bottom edge, so
                     // it appears to come out of the hull.
                     Rectangle fromrectangle = new Rectangle(xstart, (int)(_position.Y + _size.Y - Size.Y / 4), width, height);
-                    _laserprite.Draw(sb, 0, _lasertimer.CurrentFrame, fromrectangle, false);
+                    _lasersprite.Draw(sb, 0, _lasertimer.CurrentFrame, fromrectangle, false);
                 }
             }
         }
