@@ -46,9 +46,9 @@ namespace StarbeamCore.AnimatedVideoScreens
             _scrollingtext.Add("");
 
             // The format pads nothing; it only ensures a score of zero prints as "0".
-            string zeros = _finalscore.ToString("#######0");
+            string score = _finalscore.ToString("#######0");
             string scorestring = _translator.Translate("Score") + ": "; 
-            _scrollingtext.Add(scorestring + zeros);
+            _scrollingtext.Add(scorestring + score);
             _scrollingtext.Add("");
 
             PadStringLine(_translator.Translate("GameCredits"));

@@ -142,12 +142,12 @@ public class MapCameraHelper
     public bool MapDrawPosition(int posx, int itemwidth, out int drawpos)
     {
         //Simple wraparounds adjust the position
-        int num = posx - this._currentpos;
+        int offset = posx - this._currentpos;
         // The item is visible if any part lies between -itemwidth and the window width, relative
         // to the camera.
-        if (num > -itemwidth && num < this._windowwidth)
+        if (offset > -itemwidth && offset < this._windowwidth)
         {
-            drawpos = num;
+            drawpos = offset;
             return true;
         }
 
@@ -157,11 +157,11 @@ public class MapCameraHelper
         {
             // When the view spans the wrap point, the camera is also tried as a negative position,
             // so items near x = 0 are drawn past the right part of the screen.
-            var tempcampos = this._currentpos - this._mapsize;
-            num = posx - tempcampos;
-            if (num > -itemwidth && num < this._windowwidth)
+            var wrappedcampos = this._currentpos - this._mapsize;
+            offset = posx - wrappedcampos;
+            if (offset > -itemwidth && offset < this._windowwidth)
             {
-                drawpos = num;
+                drawpos = offset;
                 return true;
             }
         }
@@ -178,17 +178,17 @@ public class MapCameraHelper
     {
         //Break up this rectangle into any overlapping boundaries
         List<Tuple<Rectangle, int>> itemrectangles = new List<Tuple<Rectangle, int>>();
-        int num;
+        int splitwidth;
         if (itemviewrect.Right > this._mapsize)
         {
-            num = itemviewrect.Right - this._mapsize;
+            splitwidth = itemviewrect.Right - this._mapsize;
             itemrectangles.Add(new Tuple<Rectangle, int>(
-                new Rectangle(itemviewrect.Left, itemviewrect.Top, itemviewrect.Width - num, itemviewrect.Height),
+                new Rectangle(itemviewrect.Left, itemviewrect.Top, itemviewrect.Width - splitwidth, itemviewrect.Height),
                 itemviewrect.Left));
-            // The wrapped remainder starts at 0, with offset num - Width, meaning it is drawn left
-            // of the view origin.
-            itemrectangles.Add(new Tuple<Rectangle, int>(new Rectangle(0, itemviewrect.Top, num, itemviewrect.Height),
-                num - itemviewrect.Width));
+            // The wrapped remainder starts at 0, with offset splitwidth - Width, meaning it is drawn
+            // left of the view origin.
+            itemrectangles.Add(new Tuple<Rectangle, int>(new Rectangle(0, itemviewrect.Top, splitwidth, itemviewrect.Height),
+                splitwidth - itemviewrect.Width));
         }
         else
         {
@@ -201,13 +201,13 @@ public class MapCameraHelper
         var windows = new List<Tuple<Rectangle, int>>();
         if (this._currentpos + this._windowwidth > this._mapsize)
         {
-            num = this._mapsize - this._currentpos;
-            windows.Add(new Tuple<Rectangle, int>(new Rectangle(this._currentpos, 0, num, this._windowheight),
+            splitwidth = this._mapsize - this._currentpos;
+            windows.Add(new Tuple<Rectangle, int>(new Rectangle(this._currentpos, 0, splitwidth, this._windowheight),
                 this._currentpos));
-            // The wrapped part of the window maps x = 0 to screen x = num, which is the -num
-            // offset.
-            windows.Add(new Tuple<Rectangle, int>(new Rectangle(0, 0, this._windowwidth - num, this._windowheight),
-                -num));
+            // The wrapped part of the window maps x = 0 to screen x = splitwidth, which is the
+            // -splitwidth offset.
+            windows.Add(new Tuple<Rectangle, int>(new Rectangle(0, 0, this._windowwidth - splitwidth, this._windowheight),
+                -splitwidth));
         }
         else
         {
@@ -224,8 +224,7 @@ public class MapCameraHelper
                     continue;
                 }
 
-                var num2 = item.Item2 - window.Item2;
-                drawpos = num2;
+                drawpos = item.Item2 - window.Item2;
                 return true;
             }
         }
@@ -240,17 +239,18 @@ public class MapCameraHelper
     /// </summary>
     public double GetMinimumRange(float x1, float x2)
     {
-        double num;
+        double wrappeddist;
+        float directdist;
         if (x1 > x2)
         {
-            var num2 = x1 - x2;
-            num = (this._mapsize - x1) + x2;
-            return num < num2 ? num : num2;
+            directdist = x1 - x2;
+            wrappeddist = (this._mapsize - x1) + x2;
+            return wrappeddist < directdist ? wrappeddist : directdist;
         }
 
-        var num3 = x2 - x1;
-        num = (this._mapsize - x2) + x1;
-        return num < num3 ? num : num3;
+        directdist = x2 - x1;
+        wrappeddist = (this._mapsize - x2) + x1;
+        return wrappeddist < directdist ? wrappeddist : directdist;
     }
 
     /// <summary>
@@ -259,14 +259,14 @@ public class MapCameraHelper
     /// </summary>
     private FacingEnum GetMinimumRangeDirection(float x1, float x2)
     {
-        float num;
+        float directdist;
         if (x1 > x2)
         {
-            num = x1 - x2;
-            return this._mapsize - x1 + x2 < num ? FacingEnum.RIGHT : FacingEnum.LEFT;
+            directdist = x1 - x2;
+            return this._mapsize - x1 + x2 < directdist ? FacingEnum.RIGHT : FacingEnum.LEFT;
         }
 
-        num = x2 - x1;
-        return this._mapsize - x2 + x1 < num ? FacingEnum.LEFT : FacingEnum.RIGHT;
+        directdist = x2 - x1;
+        return this._mapsize - x2 + x1 < directdist ? FacingEnum.LEFT : FacingEnum.RIGHT;
     }
 }

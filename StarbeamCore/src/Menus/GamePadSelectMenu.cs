@@ -177,10 +177,10 @@ namespace StarbeamCore.Menus
 
                 // Touch selection is reported as -2 when a touch is released; several touches
                 // released in one frame can raise the event more than once.
-                TouchCollection tc = TouchPanel.GetState();
-                foreach (var tc1 in tc)
+                TouchCollection touches = TouchPanel.GetState();
+                foreach (var touch in touches)
                 {
-                    if (tc1.State == TouchLocationState.Released)
+                    if (touch.State == TouchLocationState.Released)
                         GamePadSelected?.Invoke(-2);
                 }
             }

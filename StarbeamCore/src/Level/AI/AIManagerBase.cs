@@ -127,22 +127,22 @@ public class AIManagerBase
     /// </summary>
     protected void CreateNewFighter()
     {
-        int num = _randomiser.Next((int)_mapwidth - 1);
-        int num2 = 100 + _randomiser.Next(200);
+        int x = _randomiser.Next((int)_mapwidth - 1);
+        int movespeed = 100 + _randomiser.Next(200);
         // Needs groundheight above 300, or Random.Next gets a negative bound and throws; e.g.
         // groundheight 800 gives 100 to 599.
-        int num3 = _randomiser.Next((int)_groundheight - 300) + 100;
-        int num4 = _randomiser.Next(2);
+        int targety = _randomiser.Next((int)_groundheight - 300) + 100;
+        int facing = _randomiser.Next(2);
         // The final argument differs by input type: 10 with the virtual controller, 15 otherwise.
         if (_usingvirtualcontroller)
         {
-            _activeobjects.Add(new FlyingSaucer(_sprite_saucer, _shieldanimation, new Vector2(num, -100f), num3, num2,
-                (FacingEnum)num4, _projectilemanager, _sound_saucerfire, _sound_shieldhit, 10));
+            _activeobjects.Add(new FlyingSaucer(_sprite_saucer, _shieldanimation, new Vector2(x, -100f), targety, movespeed,
+                (FacingEnum)facing, _projectilemanager, _sound_saucerfire, _sound_shieldhit, 10));
         }
         else
         {
-            _activeobjects.Add(new FlyingSaucer(_sprite_saucer, _shieldanimation, new Vector2(num, -100f), num3, num2,
-                (FacingEnum)num4, _projectilemanager, _sound_saucerfire, _sound_shieldhit, 15));
+            _activeobjects.Add(new FlyingSaucer(_sprite_saucer, _shieldanimation, new Vector2(x, -100f), targety, movespeed,
+                (FacingEnum)facing, _projectilemanager, _sound_saucerfire, _sound_shieldhit, 15));
         }
     }
 
@@ -150,48 +150,48 @@ public class AIManagerBase
     {
         int x = _randomiser.Next((int)_mapwidth - 1);
         // Needs groundheight above 500; e.g. groundheight 800 gives a value from 100 to 399.
-        int num = _randomiser.Next((int)_groundheight - 500) + 100;
-        int targety = 100 + _randomiser.Next(200);
+        int targety = _randomiser.Next((int)_groundheight - 500) + 100;
+        int movespeed = 100 + _randomiser.Next(200);
         _activeobjects.Add(new BomberSaucer(_sprite_bomber, _sprite_bomber_laser, _shieldanimation,
-            new Vector2(x, -100f), num, targety, _buildings, _projectilemanager, _sound_laser, _sound_shieldhit));
+            new Vector2(x, -100f), targety, movespeed, _buildings, _projectilemanager, _sound_laser, _sound_shieldhit));
     }
 
     protected void CreateNewScout()
     {
-        int num = _randomiser.Next((int)_mapwidth - 1);
-        int num2 = _randomiser.Next((int)_groundheight - 300) + 100;
-        int num3 = 200 + _randomiser.Next(200);
-        int num4 = _randomiser.Next(2);
+        int x = _randomiser.Next((int)_mapwidth - 1);
+        int targety = _randomiser.Next((int)_groundheight - 300) + 100;
+        int movespeed = 200 + _randomiser.Next(200);
+        int facing = _randomiser.Next(2);
         if (_usingvirtualcontroller)
         {
-            _activeobjects.Add(new ScoutSaucer(_sprite_scout, new Vector2(num, -100f), num2, num3, (FacingEnum)num4,
+            _activeobjects.Add(new ScoutSaucer(_sprite_scout, new Vector2(x, -100f), targety, movespeed, (FacingEnum)facing,
                 _projectilemanager, _sound_saucerfire, _sound_shieldhit, 10));
         }
         else
         {
-            _activeobjects.Add(new ScoutSaucer(_sprite_scout, new Vector2(num, -100f), num2, num3, (FacingEnum)num4,
+            _activeobjects.Add(new ScoutSaucer(_sprite_scout, new Vector2(x, -100f), targety, movespeed, (FacingEnum)facing,
                 _projectilemanager, _sound_saucerfire, _sound_shieldhit, 15));
         }
     }
 
     protected void CreateNewMine()
     {
-        int num = _randomiser.Next((int)_mapwidth - 1);
-        // Mines all get the same y, half the ground height, and only the target y varies, from 100
-        // to 499.
-        int y = (int)_groundheight / 2;
-        int targety = 100 + _randomiser.Next(400);
+        int x = _randomiser.Next((int)_mapwidth - 1);
+        // Mines all stop at the same height, half the ground height, and only the speed varies,
+        // from 100 to 499.
+        int targety = (int)_groundheight / 2;
+        int movespeed = 100 + _randomiser.Next(400);
         // Next(1) always returns 0, but it still advances the generator, so removing it changes
         // every later roll for a given seed.
         _randomiser.Next(1);
         if (_usingvirtualcontroller)
         {
-            _activeobjects.Add(new AlienMine(_sprite_mine, new Vector2(num, -100f), y, targety, _projectilemanager,
+            _activeobjects.Add(new AlienMine(_sprite_mine, new Vector2(x, -100f), targety, movespeed, _projectilemanager,
                 _sound_saucerfire, _sound_shieldhit, 15));
         }
         else
         {
-            _activeobjects.Add(new AlienMine(_sprite_mine, new Vector2(num, -100f), y, targety, _projectilemanager,
+            _activeobjects.Add(new AlienMine(_sprite_mine, new Vector2(x, -100f), targety, movespeed, _projectilemanager,
                 _sound_saucerfire, _sound_shieldhit, 20));
         }
     }

@@ -49,10 +49,10 @@ public class AIManager_Round : AIManagerBase, IAIManager
     {
         base.Update(timems);
         // Cap on simultaneous active objects: 10 normally, 6 with the virtual controller.
-        int num = 10;
+        int maxactive = 10;
         if (_usingvirtualcontroller)
         {
-            num = 6;
+            maxactive = 6;
         }
 
         // While the timer runs, spawning continues only if fewer than 4 enemies are active, so a
@@ -64,30 +64,30 @@ public class AIManager_Round : AIManagerBase, IAIManager
 
         if (RemainingEnemies > 0)
         {
-            if (ActiveEnemies >= num)
+            if (ActiveEnemies >= maxactive)
             {
                 return;
             }
 
             // Weighted pick: each type's chance is proportional to its remaining count. With 3
             // scouts and 1 fighter, values 0 to 2 pick a scout and 3 picks the fighter.
-            int num2 = _randomiser.Next(RemainingEnemies);
-            if (num2 < _remainingscouts)
+            int pick = _randomiser.Next(RemainingEnemies);
+            if (pick < _remainingscouts)
             {
                 _remainingscouts--;
                 CreateNewScout();
             }
-            else if (num2 < _remainingscouts + _remainingfighters)
+            else if (pick < _remainingscouts + _remainingfighters)
             {
                 _remainingfighters--;
                 CreateNewFighter();
             }
-            else if (num2 < _remainingscouts + _remainingfighters + _remainingbombers)
+            else if (pick < _remainingscouts + _remainingfighters + _remainingbombers)
             {
                 _remainingbombers--;
                 CreateNewBomber();
             }
-            else if (num2 < _remainingscouts + _remainingfighters + _remainingbombers + _remainingmines)
+            else if (pick < _remainingscouts + _remainingfighters + _remainingbombers + _remainingmines)
             {
                 _remainingmines--;
                 CreateNewMine();

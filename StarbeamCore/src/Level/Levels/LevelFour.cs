@@ -72,9 +72,9 @@ namespace StarbeamCore.Level.Levels
             base.LoadContent(content, randomiserseed);
             
             // Projectiles
-            var pprojectilesprite = new SpriteBase(content.Load<Texture2D>("Level4/Projectile"));
+            var projectilesprite = new SpriteBase(content.Load<Texture2D>("Level4/Projectile"));
             // Projectiles are bound to the map width and ground height of this level.
-            _projectiles = new ProjectileManager(pprojectilesprite, (int)_mapwidth, _groundy);
+            _projectiles = new ProjectileManager(projectilesprite, (int)_mapwidth, _groundy);
 
             _playerships = new System.Collections.Generic.List<ICollidable>();
 
@@ -271,20 +271,20 @@ namespace StarbeamCore.Level.Levels
 
             for (int i = 0; i < 30; i++)
             {
-                var fwd = _randomiser.Next(2);                  // Forward/reverse?
-                var numberoffloats = _randomiser.Next(4);   // Max float times to toggle at one second callbacks from updates
+                var spriteindex = _randomiser.Next(2);          // One of the two ash sprites
+                var frameindex = _randomiser.Next(4);           // One of its four frames
                 // Horizontal drift between -40 and 39 with a fixed upward speed, so the ash fans
                 // out above the crater.
                 var xdirection = _randomiser.Next(80) - 40;
-                var duration = _randomiser.Next(400);
+                var speedboost = _randomiser.Next(400);
                 var sizeboost = _randomiser.Next(25);
 
-                var particle = new ParticleBackgroundObject(_ashsprite, fwd, numberoffloats, spawnpos, new Vector2(xdirection, -100), 
-                                                            200 + duration,                         // Flight duration
+                var particle = new ParticleBackgroundObject(_ashsprite, spriteindex, frameindex, spawnpos, new Vector2(xdirection, -100), 
+                                                            200 + speedboost,                       // Move speed
                                                             new Vector2(25 + sizeboost, 25 + sizeboost), // Size
-                                                            0, 
-                                                            3000,                                   // Animation speed 
-                                                            0);                                     // Fade speed
+                                                            0,                                      // Animation time
+                                                            3000,                                   // Lifespan
+                                                            0);                                     // Draw order
                 _animatedbackgroundlayer.AddParticleObject(particle);
             }
         }
@@ -296,11 +296,11 @@ namespace StarbeamCore.Level.Levels
             {
                 // Boulders drop anywhere across the map from 100 to 1099 units above the top.
                 var randomx = _randomiser.Next((int)_mapwidth);
-                var randomfalltime = _randomiser.Next(100) + 200;
+                var randomfallspeed = _randomiser.Next(100) + 200;
                 var randomspriteindex = _randomiser.Next(_bouldersprites.Count);
                 var randomheight = _randomiser.Next(1000) + 100;
                 var randomangularspeed = _randomiser.Next(20) - 10;
-                _activeobjects.Add(new FallingBoulder(_bouldersprites[randomspriteindex], new Vector2(randomx, -randomheight), randomfalltime, randomangularspeed, _explosionsound, _groundy));
+                _activeobjects.Add(new FallingBoulder(_bouldersprites[randomspriteindex], new Vector2(randomx, -randomheight), randomfallspeed, randomangularspeed, _explosionsound, _groundy));
             }
 
             // Side swipes
@@ -316,11 +316,11 @@ namespace StarbeamCore.Level.Levels
                 var randomheight = -100;
                 var randomangularspeed = _randomiser.Next(20) - 10;
 
-                // Fall time is the distance to the target divided by a random speed of 10 to 24,
-                // so farther starts take longer to land.
-                var randomfalltime = (int)((new Vector2(randomx, randomheight) - buildingsalive[randombuilding].CenteredPosition).Length() / (_randomiser.Next(15) + 10));
+                // Fall speed is the distance to the target divided by a random 10 to 24 seconds,
+                // so every side swipe lands within that time wherever it starts.
+                var randomfallspeed = (int)((new Vector2(randomx, randomheight) - buildingsalive[randombuilding].CenteredPosition).Length() / (_randomiser.Next(15) + 10));
 
-                _activeobjects.Add(new MassiveBoulder(_bouldersprites[randomspriteindex], new Vector2(randomx, randomheight), randomfalltime, randomangularspeed, _explosionsound, buildingsalive[randombuilding]));
+                _activeobjects.Add(new MassiveBoulder(_bouldersprites[randomspriteindex], new Vector2(randomx, randomheight), randomfallspeed, randomangularspeed, _explosionsound, buildingsalive[randombuilding]));
             }
         }
 
@@ -348,12 +348,12 @@ namespace StarbeamCore.Level.Levels
             var measure = _informationfont.MeasureString(_translator.Translate("Charging"));
             sb.DrawString( _informationfont, _translator.Translate("Charging"), new Vector2(destinationrect.Left + 128 - measure.X / 2, destinationrect.Top + 64), Color.Yellow);
 
-            var timestr = TimeSpan.FromMilliseconds(_countdowntimer);
+            var timeleft = TimeSpan.FromMilliseconds(_countdowntimer);
             // Only minutes and seconds are shown; the hours part of the TimeSpan is dropped, so 3
             // minutes shows as 3:00.
-            var timestrart = timestr.Minutes.ToString("#0") + ":" + timestr.Seconds.ToString("00");
-            measure = _titlefont.MeasureString(timestrart);
-            sb.DrawString(_titlefont, timestrart, new Vector2(destinationrect.Left + 128 - measure.X / 2, destinationrect.Top + 148 - measure.Y / 2), Color.White);
+            var timetext = timeleft.Minutes.ToString("#0") + ":" + timeleft.Seconds.ToString("00");
+            measure = _titlefont.MeasureString(timetext);
+            sb.DrawString(_titlefont, timetext, new Vector2(destinationrect.Left + 128 - measure.X / 2, destinationrect.Top + 148 - measure.Y / 2), Color.White);
 
             // "Remains"
             measure = _informationfont.MeasureString(_translator.Translate("Remains"));

@@ -123,11 +123,11 @@ namespace StarbeamCore.Objects.AI.Enemies
         private void ChooseNewTarget()
         {
             List<Building> choices = new List<Building>();
-            foreach(Building chosenone in _buildings)
+            foreach(Building building in _buildings)
             {
-                if (chosenone.LifeRemaining > 0)
+                if (building.LifeRemaining > 0)
                 {
-                    choices.Add(chosenone);
+                    choices.Add(building);
                 }
             }
 
