@@ -110,7 +110,7 @@ namespace StarbeamCore.Animations
             /// <summary>
             /// Fades linearly from 1 to 0; e.g. 1000ms left of 4000 gives alpha 0.25.
             /// </summary>
-            public float Alpha { get { return ((1f / (float)_lifespan) * (float)_remaininglife); } }
+            public float Alpha { get { return 1f / _lifespan * _remaininglife; } }
 
             public bool IsAlive { get { return _remaininglife > 0; } }
 
@@ -135,13 +135,13 @@ namespace StarbeamCore.Animations
                 _remaininglife -= (int)timems;
                 if (IsAlive)
                 {
-                    double mul = .001f * (double)timems;
+                    double mul = .001f * timems;
                     double killy = (10.0 * mul);
                     // Gravity of 250 px/s² is added to downward momentum: over 20ms mul is 0.02,
                     // so Y grows by 5.
                     _momentum.Y += ((float)(25f * killy));
                     Position += (Momentum * (float)mul);
-                    Angle += (int)((double)mul * (double)_rotationspeed);
+                    Angle += (int)(mul * _rotationspeed);
                     // Keeps Angle in 0..360 degrees, assuming one step never turns more than a
                     // full circle.
                     if (Angle > 360)

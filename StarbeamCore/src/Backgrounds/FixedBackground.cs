@@ -36,7 +36,7 @@ namespace StarbeamCore.Backgrounds
         {
 
             // Work out scale for current window.
-            float scale = (float)DestinationRectangle.Height / (float)TextureHeight;
+            float scale = (float)DestinationRectangle.Height / TextureHeight;
             // Keeps the aspect ratio: a 2000x1000 texture into a 540-high area gives a width of
             // 1080.
             int newwidth = (int)(TextureWidth * scale);

@@ -45,7 +45,7 @@ namespace StarbeamCore.Backgrounds
 
 
             // Work out scale for current window.
-            float scale = (float)scaleheight / (float)texture.Height;
+            float scale = (float)scaleheight / texture.Height;
             // The strip spans the whole layer and its source is widened by the inverse of the
             // height ratio, so the tiles keep their aspect when stretched to scaleheight.
             Rectangle worldloc = new Rectangle(0, posy, _dynamictexture.Width, scaleheight);

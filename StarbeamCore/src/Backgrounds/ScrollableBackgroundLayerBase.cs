@@ -43,7 +43,7 @@ namespace StarbeamCore.Backgrounds
             get
             {
                 // For a 4000-wide map a BACKGROUND layer is 1000 wide.
-                return (int)((float)_mapwidth * ScaleMod);
+                return (int)(_mapwidth * ScaleMod);
             }
         }
      

@@ -45,10 +45,10 @@ namespace StarbeamCore.Backgrounds
             _sb.GraphicsDevice.SetRenderTarget(_dynamictexture);
             // Scale keeps the aspect ratio: a 100px high texture scaled to 50 gives scale 0.5, so
             // the source is twice the buffer width wide and the strip still fills the buffer.
-            float scale = (float)scaleheight / (float)texture.Height;
+            float scale = (float)scaleheight / texture.Height;
             Rectangle r = new Rectangle(0, posy, _dynamictexture.Width, scaleheight);
             _sb.Begin(SpriteSortMode.BackToFront, null, SamplerState.LinearWrap, null, null, null);
-            _sb.Draw(texture, r, new Rectangle(0, 0, (int)((float)_dynamictexture.Width / scale), texture.Height), Color.White);
+            _sb.Draw(texture, r, new Rectangle(0, 0, (int)(_dynamictexture.Width / scale), texture.Height), Color.White);
             _sb.End();
             _sb.GraphicsDevice.SetRenderTarget(null);
         }

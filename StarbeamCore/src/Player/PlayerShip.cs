@@ -207,13 +207,13 @@ namespace StarbeamCore.Player
             //LeftAnalogStick input, accounts for eg X axes positive movement should move teh ship right, so we add the analog x axes
             if(_controller.LeftAnalogStick.X > 0.2 || _controller.LeftAnalogStick.X < -0.2)
             {
-                _position.X += (float)(_controller.LeftAnalogStick.X * movement);
+                _position.X += _controller.LeftAnalogStick.X * movement;
             }
 
             //LeftAnalogStick Y axes moves up and down, X axes moves side to side
             if(_controller.LeftAnalogStick.Y > 0.2 || _controller.LeftAnalogStick.Y < -0.2)
             {
-                _position.Y += (float)(_controller.LeftAnalogStick.Y * movement);
+                _position.Y += _controller.LeftAnalogStick.Y * movement;
             }
 
 

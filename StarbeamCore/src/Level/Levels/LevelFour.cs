@@ -196,7 +196,7 @@ namespace StarbeamCore.Level.Levels
             if (buildingsactive > 0 && buildingsactive < _lastbuildingcheck)
             {
                 // Scale countdown timer by the ratio of previous to remaining buildings
-                var timemod = (float)_lastbuildingcheck / (float)buildingsactive;
+                var timemod = (float)_lastbuildingcheck / buildingsactive;
                 _countdowntimer = (int)(_countdowntimer * timemod);
                 // Only updated when the count falls, so the ratio always compares with the count
                 // at the last scaling.

@@ -60,7 +60,7 @@ namespace StarbeamCore.Objects.AI
 
             // Arguments are (x, -y) rather than (y, x), which makes 0 point up and angles increase
             // clockwise.
-            angle = Math.Atan2((double)ord.X, (double)-ord.Y);
+            angle = Math.Atan2(ord.X, -ord.Y);
 
             angle *= (180f / MathHelper.Pi);
 
@@ -136,7 +136,7 @@ namespace StarbeamCore.Objects.AI
             if (x1 > x2)
             {
                 float diff1 = x1 - x2;
-                float diff2 = (int)mapsize - x1 + x2;
+                float diff2 = mapsize - x1 + x2;
 
                 if (diff2 < diff1)
                 {
@@ -150,7 +150,7 @@ namespace StarbeamCore.Objects.AI
             else
             {
                 float diff1 = x2 - x1;
-                float diff2 = (int)mapsize - x2 + x1;
+                float diff2 = mapsize - x2 + x1;
 
                 if (diff2 < diff1)
                 {

@@ -148,7 +148,7 @@ namespace StarbeamCore.Objects.AI
         /// </summary>
         protected Vector2 GetFireDirectionVector(Vector2 fireat, double mapwidth)
         {
-            double minimumrange = GetMinimumRange(fireat.X, CenteredPosition.X, (int)mapwidth);
+            double minimumrange = GetMinimumRange(fireat.X, CenteredPosition.X, mapwidth);
             if (GetMinimumRangeDirection(fireat.X, CenteredPosition.X, (int)mapwidth) == FacingEnum.RIGHT)
             {
                 fireat.X = (float)minimumrange;

@@ -62,7 +62,7 @@ namespace StarbeamCore.Objects.Projectiles
             if (IsActive)
             {
                 //calculate how far to move
-                float movement = (float)((float)(_projectilespeed / 1000) * timems);
+                float movement = (float)(_projectilespeed / 1000 * timems);
 
                 //if remaining distance is gretaer than teh total distance travelable that frame, just clamp the value
                 if (movement > _remainingrange)
