@@ -1,7 +1,6 @@
 using Microsoft.AppCenter.Analytics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework.Media;
 using StarbeamCore.AnimatedVideoScreens;
 using StarbeamCore.ControlDevices;
@@ -52,7 +51,7 @@ namespace Starbeam_Droid
             // The canvas size is fixed at 1920x1080 and must match the constants in
             // CalculateRedrawScale and Draw.
             _gamewindow = new Rectangle(0, 0, 1920, 1080);
-            _gamewindowbuffer = new RenderTarget2D(GraphicsDevice, 1920, 1080); ;
+            _gamewindowbuffer = new RenderTarget2D(GraphicsDevice, 1920, 1080);
             // Touch positions arrive in screen pixels, so the converter needs the canvas rectangle
             // and the same scale that Draw uses to map them back into canvas space.
             TouchConvertor.Initialise(_gamewindow, _maindisplayscale);
@@ -70,7 +69,6 @@ namespace Starbeam_Droid
                     // -2 stands for touch and -1 for keyboard. Any other value is handed to
                     // GamepadController as the pad index.
                     case -2:
-                        int height = TouchPanel.DisplayHeight;
                         // The touch controller covers the full physical display, not the 1920x1080
                         // canvas, because it is drawn after scaling.
                         _currentcontroller = new TouchScreenVirtualController(new Rectangle(0, 0, GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width, GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height), Content);

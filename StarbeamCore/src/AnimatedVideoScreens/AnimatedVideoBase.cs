@@ -123,8 +123,7 @@ namespace StarbeamCore.AnimatedVideoScreens
             if(_controllerinputdelay<1 && _allowskip)
             {
                 y = _displaywindow.Height - 100;
-                var startsting = "To Skip";
-                string skipstring = _translator.Translate(_inputcontroller.InputPromptString) + " " + _translator.Translate(startsting);
+                string skipstring = _translator.Translate(_inputcontroller.InputPromptString) + " " + _translator.Translate("To Skip");
                 var measureborder = _font.MeasureString(skipstring);
                 sb.Begin(SpriteSortMode.Deferred, null, null, null, null, null);
                 sb.DrawString(_font, skipstring, new Vector2(_displaywindow.Width / 2 - measureborder.X / 2, y), Color.Green);

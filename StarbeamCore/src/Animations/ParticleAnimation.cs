@@ -136,10 +136,9 @@ namespace StarbeamCore.Animations
                 if (IsAlive)
                 {
                     double mul = .001f * timems;
-                    double killy = (10.0 * mul);
                     // Gravity of 250 px/s² is added to downward momentum: over 20ms mul is 0.02,
                     // so Y grows by 5.
-                    _momentum.Y += ((float)(25f * killy));
+                    _momentum.Y += (float)(25f * (10.0 * mul));
                     Position += (Momentum * (float)mul);
                     Angle += (int)(mul * _rotationspeed);
                     // Keeps Angle in 0..360 degrees, assuming one step never turns more than a

@@ -40,7 +40,6 @@ namespace StarbeamCore.Backgrounds
             // Keeps the aspect ratio: a 2000x1000 texture into a 540-high area gives a width of
             // 1080.
             int newwidth = (int)(TextureWidth * scale);
-            int newpos = (newwidth - DestinationRectangle.Width) / 2;
             Rectangle newrect = new Rectangle(0, 0, newwidth, DestinationRectangle.Height);
 
 

@@ -26,8 +26,6 @@ namespace StarbeamCore.ControlDevices
             // corner, but any touch on the right half presses it.
             _buttons.Add(new TouchButton(ControllerBase.ButtonEnum.BUTTON_A, new SpriteBase(buttonsprite), new Rectangle(touchwindow.Right - buttonheight, touchwindow.Bottom - buttonheight, buttonheight, buttonheight), new Rectangle(touchwindow.Width / 2, 0, touchwindow.Width / 2, touchwindow.Height)));
 
-
-            buttonheight = touchwindow.Height / 3;
             // The pad responds anywhere in the lower-left quarter, drawn two by one button sizes
             // at the bottom left.
             _leftthumb = new OnScreenTouchpadControl(new Rectangle(0, touchwindow.Height / 2, touchwindow.Width / 2, touchwindow.Height / 2), new Rectangle(0, touchwindow.Bottom - buttonheight, buttonheight*2, buttonheight), content);

@@ -32,7 +32,7 @@ namespace StarbeamCore.ControlDevices
             // Menu.
             while(TouchPanel.IsGestureAvailable)
             {
-                var gesture = TouchPanel.ReadGesture();
+                TouchPanel.ReadGesture();
             }
         }
             public override void Update(double timems)

@@ -33,8 +33,7 @@ public class HighScoresTable
             return;
         }
 
-        var table = JsonConvert.DeserializeObject<HighScoreEntry[]>(tablejson);
-        this.Scores = table;
+        this.Scores = JsonConvert.DeserializeObject<HighScoreEntry[]>(tablejson);
     }
 
     public int UpdateScoreTable(int score)

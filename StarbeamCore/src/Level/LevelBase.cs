@@ -204,10 +204,6 @@ namespace StarbeamCore.Level
       _playercontroller = controller;
       LoadContent(content, randomiserseed);
 
-      // Overwritten a few lines below by the 5000 ms round countdown, so this value never takes
-      // effect.
-      _levelplaystatetimer = 1000;
-
       _camerahelper = new MapCameraHelper((int)_mapwidth, camerawindow.Width, camerawindow.Height);
       _playercontroller.SetMode(VirtualControllerType.GAMEPAD);
       // A new level starts straight into the round countdown, not the introduction, so the

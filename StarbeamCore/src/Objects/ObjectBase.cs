@@ -53,11 +53,8 @@ namespace StarbeamCore.Objects
             }
 
             //check new size vs original size and move _position back by 1/2 the difference
-            float scalex = 0;
-            float scaley = 0;
-
-            scalex = scaledsize - _size.X;
-            scaley = scaledsize - _size.Y;
+            float scalex = scaledsize - _size.X;
+            float scaley = scaledsize - _size.Y;
 
             scalex = scalex / 2;
             scaley = scaley / 2;

@@ -170,7 +170,7 @@ namespace StarbeamCore.Player
                     {
                         _enginesound.Play();  //check if it's already palying
                     }
-                    catch(Exception e)
+                    catch(Exception)
                     {
                     }
                 }
@@ -183,7 +183,7 @@ namespace StarbeamCore.Player
                     {
                         _enginesound.Stop();  //check if it's already stopped
                     }
-                    catch(Exception e)
+                    catch(Exception)
                     { 
                     }
                 }
@@ -318,7 +318,7 @@ namespace StarbeamCore.Player
                     {
                         _firesound.Play();
                     }
-                    catch(Exception e)
+                    catch(Exception)
                     {
                         //could fail due to too many sounds playing at once after fast button hammering
                         //catch it and do nothing

@@ -22,10 +22,10 @@ namespace StarbeamCore.Reviews
                 {
                     result = int.Parse(val);
                 }
-                catch(Exception e)
+                catch(Exception)
                 {
                     SecureStorage.SetAsync("PlayerPlayCount", "0");
-                };
+                }
                 return result;
             }
         }

@@ -42,12 +42,8 @@ namespace StarbeamCore.Sprite
 
             // Worked example: frame width 64 and index 1 give a source rectangle at x 64, width
             // 64, y 0.
-            int tlx = (int)( _framesize.X * spriteindex);
-            int tly = 0;
-            int blx = tlx + (int)(_framesize.X);
-            int blY = tly + (int)(_framesize.Y);
-             
-            return new Rectangle(tlx, tly, blx - tlx, blY - tly);
+            int x = (int)(_framesize.X * spriteindex);
+            return new Rectangle(x, 0, (int)_framesize.X, (int)_framesize.Y);
         }
 
         /// <summary>

@@ -386,17 +386,11 @@ namespace StarbeamCore.Level.Levels
         {
             base.DrawNextRoundWindow(sb);
 
-            var boxwidth = _camerawindow.Width / 3;
-            var boxheight = boxwidth / 2;
-            var boxleft = _camerawindow.Width / 2 - (boxwidth / 2);
-            var boxtop = _camerawindow.Height / 2 - (boxheight / 2);
-
             var measure = _titlefont.MeasureString("Boreas");
 
-            // Box values from above are replaced by the window centre, which all the text is laid
-            // out around.
-            boxtop = _camerawindow.Height / 2;
-            boxleft = _camerawindow.Width / 2;
+            // All the text is laid out around the window centre.
+            var boxtop = _camerawindow.Height / 2;
+            var boxleft = _camerawindow.Width / 2;
 
             sb.Begin(blendState: BlendState.AlphaBlend);
             sb.DrawString(_titlefont, "Boreas", new Vector2(boxleft - measure.X / 2, boxtop - 125), Color.Yellow);

@@ -135,25 +135,16 @@ namespace StarbeamCore.Level.Levels
         {
             base.DrawNextRoundWindow(sb);
 
-            // The window size and corner values worked out here are replaced below by the screen
-            // centre; only that centre point is used.
-            int roundwindowwidth = _camerawindow.Width / 3;
-            int roundwindowheight = roundwindowwidth / 2;
-            int roundwindowx = (_camerawindow.Width / 2) - (roundwindowwidth / 2);
-            int roundwindowy = (_camerawindow.Height / 2) - (roundwindowheight / 2);
-
             // The text width is measured so the name can be centred by shifting it left by half
             // that width.
             Vector2 fontvector = _titlefont.MeasureString("Eris");
-            roundwindowy = _camerawindow.Height / 2;
-            roundwindowx = _camerawindow.Width / 2;
+            int roundwindowy = _camerawindow.Height / 2;
+            int roundwindowx = _camerawindow.Width / 2;
             sb.Begin(SpriteSortMode.Deferred, null, null, null, null);
             sb.DrawString(_titlefont, "Eris", new Vector2(roundwindowx - (fontvector.X / 2), roundwindowy - 125), Color.Yellow);
-            string roundbit = _translator.Translate("Round");
-            string spacebit = " ";
             string title, info1, info2;
             // The round is shown counting from 1, so _levelround 0 reads "Round 1".
-            title = roundbit + spacebit + (_levelround + 1).ToString();
+            title = _translator.Translate("Round") + " " + (_levelround + 1).ToString();
             info1 = "";
             info2 = "";
             switch (_levelround)

@@ -111,24 +111,15 @@ namespace StarbeamCore.Level.Levels
         {
             base.DrawNextRoundWindow(sb);
 
-            // Only the screen centre worked out below is used; the window values here are
-            // overwritten.
-            int roundwindowwidth = _camerawindow.Width / 3;
-            int roundwindowheight = roundwindowwidth / 2;
-            int roundwindowx = (_camerawindow.Width / 2) - (roundwindowwidth / 2);
-            int roundwindowy = (_camerawindow.Height / 2) - (roundwindowheight / 2);
-            
             Vector2 fontvector = _titlefont.MeasureString("Helios");
-            roundwindowy = _camerawindow.Height / 2;
-            roundwindowx = _camerawindow.Width / 2;
+            int roundwindowy = _camerawindow.Height / 2;
+            int roundwindowx = _camerawindow.Width / 2;
             sb.Begin(SpriteSortMode.Deferred, null, null, null, null);
             sb.DrawString(_titlefont, "Helios", new Vector2(roundwindowx - (fontvector.X / 2), roundwindowy - 125), Color.Yellow);
-            string roundbit = _translator.Translate("Round");
-            string spacebit = " ";
             string title, info1, info2;
             // The round is shown counting from 1; index 3 below is the victory screen after the
             // last wave.
-            title = roundbit + spacebit + (_levelround + 1).ToString();
+            title = _translator.Translate("Round") + " " + (_levelround + 1).ToString();
             info1 = "";
             info2 = "";
             switch (_levelround)

@@ -98,21 +98,14 @@ namespace StarbeamCore.Level.Levels
         {
             base.DrawNextRoundWindow(sb);
 
-            int roundwindowwidth = _camerawindow.Width / 3;
-            int roundwindowheight = roundwindowwidth / 2;
-            int roundwindowx = (_camerawindow.Width / 2) - (roundwindowwidth / 2);
-            int roundwindowy = (_camerawindow.Height / 2) - (roundwindowheight / 2);
-
             // Centres the level name on the screen using its measured width.
             Vector2 fontvector = _titlefont.MeasureString("Amun");
-            roundwindowy = _camerawindow.Height / 2;
-            roundwindowx = _camerawindow.Width / 2;
+            int roundwindowy = _camerawindow.Height / 2;
+            int roundwindowx = _camerawindow.Width / 2;
             sb.Begin(SpriteSortMode.Deferred, null, null, null, null);
             sb.DrawString(_titlefont, "Amun", new Vector2(roundwindowx - (fontvector.X / 2), roundwindowy - 125), Color.Yellow);
-            string roundbit = _translator.Translate("Round");
-            string spacebit = " ";
             string title, info1, info2;
-            title = roundbit + spacebit + (_levelround + 1).ToString();
+            title = _translator.Translate("Round") + " " + (_levelround + 1).ToString();
             info1 = "";
             info2 = "";
             switch (_levelround)
