@@ -49,9 +49,9 @@ namespace Starbeam_Droid
             // created after this call.
             base.Initialize();
             // The canvas size is fixed at 1920x1080 and must match the constants in
-            // CalculateRedrawScale and Draw.
+            // CalculateRedrawScale.
             _gamewindow = new Rectangle(0, 0, 1920, 1080);
-            _gamewindowbuffer = new RenderTarget2D(GraphicsDevice, 1920, 1080);
+            _gamewindowbuffer = new RenderTarget2D(GraphicsDevice, _gamewindow.Width, _gamewindow.Height);
             // Touch positions arrive in screen pixels, so the converter needs the canvas rectangle
             // and the same scale that Draw uses to map them back into canvas space.
             TouchConvertor.Initialise(_gamewindow, _maindisplayscale);
@@ -451,14 +451,14 @@ namespace Starbeam_Droid
             _spriteBatch.GraphicsDevice.SetRenderTarget(null);
             // Centres the scaled canvas horizontally. At scale 1.0 on a 2400-wide screen, winx =
             // (2400 - 1920) / 2 = 240.
-            int winx = (Microsoft.Xna.Framework.Graphics.GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width - (int)(1920f*_maindisplayscale)) / 2;
-            int winy = (Microsoft.Xna.Framework.Graphics.GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height - (int)(1080f*_maindisplayscale))/2;
-            Rectangle overscandestination = new Rectangle(winx, winy, (int)(1920f * _maindisplayscale), (int)(1080f * _maindisplayscale));
+            int winx = (GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width - (int)(_gamewindow.Width * _maindisplayscale)) / 2;
+            int winy = (GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height - (int)(_gamewindow.Height * _maindisplayscale)) / 2;
+            Rectangle overscandestination = new Rectangle(winx, winy, (int)(_gamewindow.Width * _maindisplayscale), (int)(_gamewindow.Height * _maindisplayscale));
             GraphicsDevice.Clear(Color.Black);
 
 
             _spriteBatch.Begin();
-            _spriteBatch.Draw(_gamewindowbuffer, overscandestination, new Rectangle(0, 0, 1920, 1080), Color.White);
+            _spriteBatch.Draw(_gamewindowbuffer, overscandestination, _gamewindow, Color.White);
             _spriteBatch.End();
 
             // Touch controllers draw their virtual buttons after the blit, at real screen

@@ -26,7 +26,7 @@ namespace StarbeamCore.ControlDevices
 
         public string InputPromptString => _activedevice.InputPromptString;
 
-        public string ExitPromptString => "FlickLeft";
+        public string ExitPromptString => TouchScreenTapController.MenuPromptString;
         public TouchScreenVirtualController(Microsoft.Xna.Framework.Rectangle touchscreenwindow,ContentManager content)
         {
             _gamepad = new TouchScreenGamePadController(touchscreenwindow,content);

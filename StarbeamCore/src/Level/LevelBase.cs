@@ -233,7 +233,7 @@ namespace StarbeamCore.Level
       _shieldpanelsprite = new SpriteBase(content.Load<Texture2D>("Interface/shield"));
       _shieldbackgroundpanelsprite = new SpriteBase(content.Load<Texture2D>("Interface/shieldbackground"));
       _shieldanimation = new AnimatedSpriteMapRToL(content.Load<Texture2D>("Interface/ShieldAnimation"), new Vector2(151, 151), 0, 20);
-      _shieldanimationtimer = new RepeatTimedFrameAnimation(20, 50, 0);
+      _shieldanimationtimer = new RepeatTimedFrameAnimation(_shieldanimation.AnimationFrameCount, 50, 0);
       // A virtual controller draws touch buttons near the top corners, so the radar is narrowed by
       // 200 extra pixels on each side to stay clear of them.
       if (!_playercontroller.IsVirtualController)

@@ -79,7 +79,7 @@ namespace StarbeamCore.Player
             _shipengine = new AnimatedSpriteMap(content.Load<Texture2D>("Units/Engine"), new Vector2(32, 16), 2, 2, new Vector2(24,7));
             // The shield is drawn at 1.5 times the ship's larger side and centred on the ship.
             _shieldtexture = new AnimatedSpriteMapRToL(content.Load<Texture2D>("Interface/ShieldAnimation"), new Vector2(151, 151), 0, 20); //Shield texture is 50px larger and draw is centered around ship 
-            _engineanimation = new RepeatTimedFrameAnimation(2, 100, 0); //whether to animate or not will be determined by fwd/reverse axis
+            _engineanimation = new RepeatTimedFrameAnimation(_shipengine.AnimationFrameCount, 100, 0); //whether to animate or not will be determined by fwd/reverse axis
 
             _firerate = 500; //How fast the player can fire in ms
             _firecooldown = 0;
