@@ -26,12 +26,12 @@ using Button = StarbeamCore.ControlDevices.ControllerBase.ButtonEnum;
 namespace StarbeamTests
 {
     /// <summary>
-    /// One test for each job in shared/JOBS.md, through the game as StarbeamGame joins it.
+    /// One test for each thing the game offers a player, through the game as StarbeamGame joins it.
     /// </summary>
     public class JobTests : StorageTest
     {
         [Fact]
-        public void Job01_ControllerChoiceSetsTheControllerAndOpensTheStartMenu()
+        public void ControllerChoiceSetsTheControllerAndOpensTheStartMenu()
         {
             Run(game =>
             {
@@ -51,7 +51,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job02_StartMenuSwapsToHighScoresAndStartsAGame()
+        public void StartMenuSwapsToHighScoresAndStartsAGame()
         {
             Run(game =>
             {
@@ -76,7 +76,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job03_StoryScreenIsSkippedOnlyAfterOneSecond()
+        public void StoryScreenIsSkippedOnlyAfterOneSecond()
         {
             Run(game =>
             {
@@ -94,7 +94,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job04_LevelOneCountsDownToRoundOneWhereTheShipMovesAndFiresForward()
+        public void LevelOneCountsDownToRoundOneWhereTheShipMovesAndFiresForward()
         {
             Run(game =>
             {
@@ -123,7 +123,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job05_LevelsTwoToFourPlayWithTheirOwnFeatures()
+        public void LevelsTwoToFourPlayWithTheirOwnFeatures()
         {
             Run(game =>
             {
@@ -158,7 +158,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job06_PauseOnBackgroundingResumeAndQuitToTheStartMenu()
+        public void PauseOnBackgroundingResumeAndQuitToTheStartMenu()
         {
             Run(game =>
             {
@@ -183,7 +183,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job07_LevelWonLeadsOnAndTheLastLevelEndsInTheCompletedScreen()
+        public void LevelWonLeadsOnAndTheLastLevelEndsInTheCompletedScreen()
         {
             Run(game =>
             {
@@ -214,7 +214,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job08_GameOverShowsTheScoreThenTheShareMenuForANewTopScore()
+        public void GameOverShowsTheScoreThenTheShareMenuForANewTopScore()
         {
             Run(game =>
             {
@@ -244,7 +244,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job09_ShareMenuSharesTheScoreWithTheLinkOrContinues()
+        public void ShareMenuSharesTheScoreWithTheLinkOrContinues()
         {
             Run(game =>
             {
@@ -266,7 +266,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job10_HighScoresAreKeptAcrossRuns()
+        public void HighScoresAreKeptAcrossRuns()
         {
             Assert.Equal(0, new HighScoresTable().UpdateScoreTable(300));
             var table = new HighScoresTable();
@@ -275,7 +275,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job11_ReviewIsRequestedAfterMoreThanTwoPlaysOnlyOnce()
+        public void ReviewIsRequestedAfterMoreThanTwoPlaysOnlyOnce()
         {
             var reviews = new ReviewsManager();
             for (int play = 0; play < 3; play++)
@@ -288,7 +288,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job12_GameEventsAreTracked()
+        public void GameEventsAreTracked()
         {
             Run(game =>
             {
@@ -310,7 +310,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job13_JapaneseUsesItsFontsAndSplitsTheStoryByCharacters()
+        public void JapaneseUsesItsFontsAndSplitsTheStoryByCharacters()
         {
             Run(game =>
             {
@@ -334,7 +334,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job14_MusicPlaysThroughTheAudioManagerAndCanBeSwitchedOff()
+        public void MusicPlaysThroughTheAudioManagerAndCanBeSwitchedOff()
         {
             Run(game =>
             {
@@ -359,7 +359,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job15_CanvasIsDrawnToTheScreenWithTouchControlsOnTop()
+        public void CanvasIsDrawnToTheScreenWithTouchControlsOnTop()
         {
             Run(game =>
             {
@@ -381,7 +381,7 @@ namespace StarbeamTests
         }
 
         [Fact]
-        public void Job16_TouchSwitchesBetweenTapModeInMenusAndThePadInLevels()
+        public void TouchSwitchesBetweenTapModeInMenusAndThePadInLevels()
         {
             Run(game =>
             {

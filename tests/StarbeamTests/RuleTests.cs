@@ -30,7 +30,7 @@ using ButtonState = StarbeamCore.ControlDevices.ControllerBase.ButtonState;
 namespace StarbeamTests
 {
     /// <summary>
-    /// The rules, branches and error paths that the jobs rest on.
+    /// The rules, branches and error paths that the game's features rest on.
     /// </summary>
     public class RuleTests : StorageTest
     {
