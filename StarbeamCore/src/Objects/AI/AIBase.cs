@@ -80,8 +80,8 @@ namespace StarbeamCore.Objects.AI
         {
             float rad = MathHelper.ToRadians(angle);
 
-            float magx = (float)(1d * Math.Sin(rad));
-            float magy = (float)(1d * Math.Cos(rad));
+            float magx = (float)Math.Sin(rad);
+            float magy = (float)Math.Cos(rad);
 
             return new Vector2(magx, -magy);
         }
