@@ -23,10 +23,10 @@ namespace StarbeamCore.Animations
 
         List<Particle> Particles { get; set; }
 
-        public ParticleAnimation(SpriteMap sprite, Vector2 Position, int minlife = 2000, int maxlife = 4000)
+        public ParticleAnimation(SpriteMap sprite, Vector2 position, int minlife = 2000, int maxlife = 4000)
         {
             _spritesheet = sprite;
-            _position = Position;
+            _position = position;
             _minlife = minlife;
             _maxlife = maxlife;
             _randomiser = new Random();

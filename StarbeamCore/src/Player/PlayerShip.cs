@@ -48,7 +48,7 @@ namespace StarbeamCore.Player
 
         private RepeatTimedFrameAnimation _shieldanimation;
 
-        private float GetEngineAngle { get; set; } //rotation dependant upon controller input
+        private float EngineAngle { get; set; } //rotation dependant upon controller input
 
         public int RemainingLife { get { return _liferemaining; } }
         /// <summary>
@@ -133,7 +133,7 @@ namespace StarbeamCore.Player
                     //but ship and engine need to facing in difference directions
                     _shiptexture.Draw(sb, 0, 0, GetShipDestinationRectangle(xpos), FacingDirection != FacingEnum.RIGHT);
                     _shipengine.DrawRotated(sb, 0, _engineanimation.CurrentFrame, GetEngineDestinationRectangle(xpos),
-                        GetEngineAngle, FacingDirection != FacingEnum.RIGHT);
+                        EngineAngle, FacingDirection != FacingEnum.RIGHT);
                 }
             }
         }
@@ -252,7 +252,7 @@ namespace StarbeamCore.Player
                     newangle += (int)(45 * _controller.LeftAnalogStick.Y);
                 }
             }
-            GetEngineAngle = newangle;
+            EngineAngle = newangle;
 
 
             //===Update Sound System ===
